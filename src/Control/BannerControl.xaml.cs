@@ -1,0 +1,49 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using CaldaTec.Model.DbModels;
+using CaldaTec.Model.ModelClass;
+using CaldaTec.Public;
+
+namespace CaldaTec.Control
+{
+    /// <summary>
+    /// Interaction logic for BannerControl.xaml
+    /// </summary>
+    public partial class BannerControl
+    {
+        private readonly Model.ModelClass.Slider _slider;
+        private readonly User _user;
+        private readonly System.Windows.Controls.UserControl _previewsUserControl;
+
+        public BannerControl(Model.ModelClass.Slider slider, User user, System.Windows.Controls.UserControl previewsUserControl)
+        {
+            _slider = slider;
+            _user = user;
+            _previewsUserControl = previewsUserControl;
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Click handling is delegated to SliderAction with the slider, user and control given to
+        /// the constructor.
+        /// </summary>
+        private void UIElement_OnMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            new SliderAction(_slider, _user, _previewsUserControl).DoAction();
+        }
+
+        /// <summary>
+        /// Type "1" shows File.Cover and any other type shows File.Path, appended as BaseUrl + "/"
+        /// + name. A non-numeric Type makes int.Parse throw.
+        /// </summary>
+        private void BannerControl_OnLoaded(object sender, RoutedEventArgs e)
+        {
+            var uri = int.Parse(_slider.File.Type) == 1
+                ? new Uri(ResourceReader.GetInstance().GetBaseUrl() + "/" + _slider.File.Cover)
+                : new Uri(ResourceReader.GetInstance().GetBaseUrl() + "/" + _slider.File.Path);
+            BannerImage.ImageSource = new System.Windows.Media.Imaging.BitmapImage(uri);
+        }
+    }
+}
