@@ -76,8 +76,6 @@ namespace CaldaTec
 
                 var user = uow.UserRepository.Get(p => p.IsLoggedIn);
 
-                loadingWindow.Close();
-
                 if (user != null)
                 {
                     var generator = WindowGenerator.GetGenerator(user);
@@ -88,6 +86,8 @@ namespace CaldaTec
                     var loginWin = new UserAccessWindow();
                     loginWin.Show();
                 }
+
+                loadingWindow.Close();
 
                 uow.Dispose();
             }

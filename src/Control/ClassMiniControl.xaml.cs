@@ -105,8 +105,8 @@ namespace CaldaTec.Control
             // resets it.
             Application.Current.Dispatcher?.Invoke(() => { Mouse.OverrideCursor = Cursors.Wait; });
 
-            if (BusinessLogic.GetInstance().GetSingleCourse(Uuid, ApiToken, CourseClass.Uuid, out ClassInfo,
-                out _responseMessage, out courseFiles, out CourseClasses))
+            if (BusinessLogic.GetInstance().GetSingleCourse(Uuid, ApiToken, CourseClass.Uuid, ref ClassInfo,
+                ref _responseMessage, ref courseFiles, ref CourseClasses))
             {
                 // A class without children opens the chapter window with its files. Otherwise the
                 // info window lists the child classes.

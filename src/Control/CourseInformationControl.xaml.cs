@@ -66,13 +66,13 @@ namespace CaldaTec.Control
             // The wait cursor is set before the blocking call and is not reset in this handler.
             Application.Current.Dispatcher?.Invoke(() => { Mouse.OverrideCursor = Cursors.Wait; });
 
-            // These initial values are overwritten by the out arguments below.
+            // These initial values are overwritten by the ref arguments below.
             var classInfo = new ClassInformation();
             var message = "";
             var courseFiles = new System.Collections.Generic.List<CourseFile>();
             var classList = new System.Collections.Generic.List<CourseClass>();
-            BusinessLogic.GetInstance().GetSingleCourse(Uuid, ApiToken, CourseId, out classInfo, out message,
-                out courseFiles, out classList);
+            BusinessLogic.GetInstance().GetSingleCourse(Uuid, ApiToken, CourseId, ref classInfo, ref message,
+                ref courseFiles, ref classList);
 
             // Summary and the Course object come from the fetched class information. Title, price,
             // unit count and payment state come from this card's own fields.

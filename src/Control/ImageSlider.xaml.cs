@@ -65,13 +65,13 @@ namespace CaldaTec.Control
         public User User { get; set; }
         public UserControl PreviewsUserControl { get; set; }
 
-        private List<Slider> _sliders;
+        private List<Model.ModelClass.Slider> _sliders;
 
         /// <summary>
         /// Assigning the list clears the URIs, images and selector dots, so Begin can rebuild them
         /// from the new sliders. Assigning alone does not restart the slideshow.
         /// </summary>
-        public List<Slider> Sliders
+        public List<Model.ModelClass.Slider> Sliders
         {
             get { return _sliders; }
             set

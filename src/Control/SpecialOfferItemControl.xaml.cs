@@ -15,7 +15,7 @@ namespace CaldaTec.Control
     public partial class SpecialOfferItemControl : UserControl
     {
   
-        private readonly Slider _offerDetail;
+        private readonly Model.ModelClass.Slider _offerDetail;
         private readonly User _user;
         private readonly UserControl _previewsUserControl;
         private readonly string _baseUrl = ResourceReader.GetInstance().GetBaseUrl();
@@ -23,7 +23,7 @@ namespace CaldaTec.Control
         /// Shows one special offer. A click hands the offer, the user and the previous control to
         /// SliderAction.
         /// </summary>
-        public SpecialOfferItemControl(Slider offerDetail, User user, UserControl previewsUserControl)
+        public SpecialOfferItemControl(Model.ModelClass.Slider offerDetail, User user, UserControl previewsUserControl)
         {
             _offerDetail = offerDetail;
             _user = user;

@@ -30,6 +30,13 @@ namespace CaldaTec.Dilaogs
 
         protected IMediator Mediator { get; }
 
+        public DiscountDialog()
+        {
+            InitializeComponent();
+            Loaded += DiscountDialog_Loaded;
+            Mediator = (IMediator)App.ServiceProvider.GetService(typeof(IMediator));
+        }
+
         private void DiscountDialog_Loaded(object sender, RoutedEventArgs e)
         {
             PriceLabel.Text=Price+ " تومان";

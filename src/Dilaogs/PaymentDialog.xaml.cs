@@ -15,6 +15,15 @@ namespace CaldaTec.Dilaogs
 
         protected IMediator Mediator { get; }
 
+        public PaymentDialog(User user, string productPrice, string productUuid)
+        {
+            User = user;
+            ProductPrice = productPrice;
+            ProductUuid = productUuid;
+            InitializeComponent();
+            Loaded += PaymentDialog_Loaded;
+        }
+
         private void PaymentDialog_Loaded(object sender, RoutedEventArgs e)
         {
             WalletValueLabel.Content = "( " + User.Wallet + " تومان)";

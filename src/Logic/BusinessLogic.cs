@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using CaldaTec.Model.ModelClass;
+using User = CaldaTec.Model.ModelClass.ApiUser;
 using CaldaTec.Public;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -106,8 +106,8 @@ namespace CaldaTec.Public
             var courseFiles = new System.Collections.Generic.List<CourseFile>();
             var classList = new System.Collections.Generic.List<CourseClass>();
 
-            if (BusinessLogic.GetInstance().GetSingleCourse(_user.Uuid, _user.ApiToken, uuid, out classInformation,
-                out _responseMessage, out courseFiles, out classList))
+            if (BusinessLogic.GetInstance().GetSingleCourse(_user.Uuid, _user.ApiToken, uuid, ref classInformation,
+                ref _responseMessage, ref courseFiles, ref classList))
             {
                 // The course entry is built from the first class's parent fields, so nothing opens
                 // when the class list is empty or null.
@@ -149,15 +149,15 @@ namespace CaldaTec.Public
             var courseFiles = new System.Collections.Generic.List<CourseFile>();
             var classList = new System.Collections.Generic.List<CourseClass>();
 
-            BusinessLogic.GetInstance().GetSingleCourse(_user.Uuid, _user.ApiToken, uuid, out classInformation,
-                out responseMessage, out courseFiles, out classList);
+            BusinessLogic.GetInstance().GetSingleCourse(_user.Uuid, _user.ApiToken, uuid, ref classInformation,
+                ref responseMessage, ref courseFiles, ref classList);
 
             var message = string.Empty;
-            bool boughtIt;
+            bool boughtIt = false;
             // Price is parsed with the current culture, and a non-number throws; message becomes
             // the shown price and boughtIt sets IsPayed.
-            ListManagement.GetInstance().IsSaleable(float.Parse(classInformation.Price), out boughtIt,
-                out message);
+            ListManagement.GetInstance().IsSaleable(float.Parse(classInformation.Price), ref boughtIt,
+                ref message);
 
             WindowGenerator.GetGenerator().Show(new CourseShowInfoWinControl(_previewsUserControl, _user)
             {
@@ -190,9 +190,9 @@ namespace CaldaTec.Public
 
             // All categories and parents are fetched; the banner's uuid only picks the category on
             // the opened screen.
-            if (BusinessLogic.GetInstance().GetCourseCategoryAll(_user.Uuid, _user.ApiToken, "", out _responseMessage,
-                out courseParents,
-                out courseCategories))
+            if (BusinessLogic.GetInstance().GetCourseCategoryAll(_user.Uuid, _user.ApiToken, "", ref _responseMessage,
+                ref courseParents,
+                ref courseCategories))
             {
                 var generator = WindowGenerator.GetGenerator();
                 var windowControl =

@@ -308,7 +308,7 @@ namespace CaldaTec.View
             // excludes this window's content from screen capture.
             var windowHandle = new System.Windows.Interop.WindowInteropHelper(this).Handle;
             var result = WindowDisplayAffinity.
-                SetWindowDisplayAffinity(windowHandle, WindowDisplayAffinity.WdaExcludefromcapture);
+                SetWindowDisplayAffinity(windowHandle, WindowDisplayAffinity.WDA_EXCLUDEFROMCAPTURE);
         }
 
         private void PreventScreenRecord()

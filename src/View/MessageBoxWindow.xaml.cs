@@ -51,7 +51,7 @@ namespace CaldaTec.View
             var i = 0;
             // The messages are fetched synchronously on the UI thread. Both branches clear the
             // override cursor, so it never stays set.
-            if (BusinessLogic.GetInstance().GetUserMessages(User.Uuid, User.ApiToken, out _responseMessage, out _messageList))
+            if (BusinessLogic.GetInstance().GetUserMessages(User.Uuid, User.ApiToken, ref _responseMessage, ref _messageList))
             {
                 foreach (Message mess in _messageList)
                 {

@@ -2,21 +2,15 @@ using System.Windows;
 using System.Management;
 using MahApps.Metro.Controls;
 using Microsoft.Extensions.DependencyInjection;
-using CaldaTec.Service;
 using CaldaTec.Public;
 using CaldaTec.Model.DbModels;
 using System.IO;
 using Path = System.IO.Path;
 using System.Windows.Threading;
-using CaldaTec.CustomEventArgs;
 using CaldaTec.Struct;
-using CaldaTec.View.UC;
-using CaldaTec.Controller;
-using CaldaTec.Public.MessageService;
 using System.Windows.Controls;
 using System.CodeDom.Compiler;
 using System.Windows.Media.Animation;
-using CaldaTec.Public.InAppContentRender;
 using CaldaTec.Model;
 
 namespace CaldaTec.View

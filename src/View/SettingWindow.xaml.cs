@@ -6,12 +6,10 @@ using CaldaTec.Dal.DatabaseContext;
 using CaldaTec.Model.DbModels;
 using CaldaTec.Public;
 using CaldaTec.Model;
-using CaldaTec.Model.Mediatr;
 using CaldaTec.Struct;
 using System;
 using System.Windows.Controls;
 using System.IO;
-using CaldaTec.Public.InAppContentRender;
 using MahApps.Metro.Controls;
 using Microsoft.AppCenter.Analytics;
 

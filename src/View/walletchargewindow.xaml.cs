@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using CaldaTec.Logic;
 using CaldaTec.Model.ModelClass;
+using User = CaldaTec.Model.ModelClass.ApiUser;
 using CaldaTec.Public;
 
 namespace CaldaTec.View

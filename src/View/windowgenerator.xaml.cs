@@ -9,7 +9,6 @@ using CaldaTec.Dal.RepoInfrastructure;
 using CaldaTec.Model.DbModels;
 using CaldaTec.Public;
 using CaldaTec.View.Login;
-using CaldaTec.View.UserEducation;
 using CaldaTec.View.Profile;
 using CaldaTec.Logic;
 

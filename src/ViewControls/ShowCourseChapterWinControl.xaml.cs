@@ -91,7 +91,7 @@ namespace CaldaTec.ViewControls
             );
             // If the details cannot be fetched, the description, files and slider are never
             // loaded.
-            if (!ServiceConfig.GetInstance().ApplicationDetails(_user.Uuid, _user.ApiToken, "", out _applicationDetails))
+            if (!ServiceConfig.GetInstance().ApplicationDetails(_user.Uuid, _user.ApiToken, "", ref _applicationDetails))
             {
                 MessageBox.Show(MessageReturn.GetInstance().ReturnMessageById("ConfilctError"));
                 return;
@@ -100,7 +100,7 @@ namespace CaldaTec.ViewControls
             if (ClassInfo == null) return;
             // Price must parse as a float under the current culture; otherwise float.Parse throws
             // here.
-            ListManagement.GetInstance().IsSaleable(float.Parse(ClassInfo.Price), out _isPayed, out _returnMessage);
+            ListManagement.GetInstance().IsSaleable(float.Parse(ClassInfo.Price), ref _isPayed, ref _returnMessage);
             
             LoadClassInfoToForm(ClassInfo, _isPayed, _returnMessage, _applicationDetails.FileUrl, CourseFiles);
             //加载图片组件
@@ -126,9 +126,9 @@ namespace CaldaTec.ViewControls
             paymentDialog.ShowDialog();
             WindowGenerator.GetGenerator().Container.Opacity = 1;
             //更新本地课程信息
-            if (!BusinessLogic.GetInstance().GetSingleCourse(_user.Uuid, _user.ApiToken, ClassInfo.Uuid, out ClassInfo,
-                    out _responseMessage,
-                    out CourseFiles, out classList)) return;
+            if (!BusinessLogic.GetInstance().GetSingleCourse(_user.Uuid, _user.ApiToken, ClassInfo.Uuid, ref ClassInfo,
+                    ref _responseMessage,
+                    ref CourseFiles, ref classList)) return;
             // After the reload, "-2" is the only price this code treats as paid.
             if (ClassInfo.Price == "-2")
             {

@@ -33,5 +33,9 @@ namespace CaldaTec.Dal.DatabaseContext
 
         public DbSet<Course> Courses { get; set; }
 
+        public DbSet<Class> Classes { get; set; }
+
+        public DbSet<SubClass> SubClasses { get; set; }
+
     }
 }

@@ -7,6 +7,7 @@ using System.Windows.Threading;
 using CaldaTec.Dal.RepoInfrastructure;
 using CaldaTec.Logic;
 using CaldaTec.Model.ModelClass;
+using User = CaldaTec.Model.ModelClass.ApiUser;
 using CaldaTec.Public;
 using CaldaTec.ViewControls;
 

@@ -1,0 +1,8 @@
+using CaldaTec.Dal.RepoInfrastructure;
+
+namespace CaldaTec.Dal.Repositories.User
+{
+    public interface IUserRepository : IGenericRepository<Model.DbModels.User>
+    {
+    }
+}

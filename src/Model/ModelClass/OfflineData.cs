@@ -1,0 +1,6 @@
+namespace CaldaTec.Model.ModelClass
+{
+    public class OfflineData
+    {
+    }
+}
