@@ -246,8 +246,8 @@ namespace CaldaTec.Public
                 address = $"https://{address}";
             }
 
-            // On .NET Framework this uses the shell, so the URL opens in the default browser.
-            System.Diagnostics.Process.Start(address);
+            // The shell is asked for, so the URL opens in the default browser.
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(address) { UseShellExecute = true });
         }
     }
 }
