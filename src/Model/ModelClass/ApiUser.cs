@@ -1,5 +1,3 @@
-using System.Windows.Media.Imaging;
-
 namespace CaldaTec.Model.ModelClass
 {
     /// <summary>
@@ -15,7 +13,12 @@ namespace CaldaTec.Model.ModelClass
         public string Gender { get; set; }
         public string Mobile { get; set; }
         public string ReagentCode { get; set; }
-        public BitmapImage Image { get; set; }
+        /// <summary>
+        /// The profile image (a BitmapImage), typed dynamic so that the API classes also load where
+        /// WPF is absent.
+        /// </summary>
+        public dynamic Image { get; set; }
+
         public string Wallet { get; set; }
         public string Status { get; set; }
     }
