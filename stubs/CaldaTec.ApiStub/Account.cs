@@ -11,7 +11,6 @@ namespace CaldaTec.ApiStub
         public string LastName { get; set; } = "";
         public string Gender { get; set; } = "0";
         public string ReagentCode { get; set; }
-        public string ReferredBy { get; set; }
         public long Wallet { get; set; }
         public List<string> Devices { get; } = new List<string>();
         public HashSet<string> Bought { get; } = new HashSet<string>();

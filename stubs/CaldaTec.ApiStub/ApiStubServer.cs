@@ -24,16 +24,18 @@ namespace CaldaTec.ApiStub
             api.MapPost("/user/store", (HttpRequest r) =>
                 platform.SendCode(Q(r, "countryCode"), Q(r, "mobile"), Q(r, "device_id")));
             api.MapPost("/user/verification", (HttpRequest r) =>
-                platform.Verify(Q(r, "countryCode"), Q(r, "mobile"), Q(r, "verification_code"), Q(r, "device_id"), Q(r, "name")));
+                platform.Verify(Q(r, "countryCode"), Q(r, "mobile"), Q(r, "verification_code"), Q(r, "device_id")));
             api.MapGet("/config", (HttpRequest r) => Results.Json(new { status = true, version = Q(r, "version") }));
-            api.MapGet("/user/push_token", (HttpRequest r) => platform.SavePushToken(Q(r, "device_id"), Q(r, "push_token")));
+            api.MapGet("/user/push_token", (HttpRequest r) => string.IsNullOrEmpty(Q(r, "device_id"))
+                ? Results.StatusCode(StatusCodes.Status400BadRequest)
+                : Results.Json(new { status = true }));
             api.MapGet("/about-us", () => Results.Json(new Dictionary<string, object> { { "about-us", platform.Catalogue.AboutUs } }));
             api.MapGet("/firstpage/slide/{kind}", (string kind) => platform.Slides(kind));
 
             Signed(api.MapGet("/firstpage", (HttpRequest r) =>
                 Results.Json(new { settings = new { general = platform.Catalogue.Settings } })));
             Signed(api.MapPost("/user/update", (HttpRequest r) =>
-                platform.UpdateProfile(Account(r), Q(r, "first_name"), Q(r, "last_name"), Q(r, "gender"), Q(r, "reagent_code"))));
+                platform.UpdateProfile(Account(r), Q(r, "first_name"), Q(r, "last_name"), Q(r, "gender"))));
             Signed(api.MapPost("/user/show", (HttpRequest r) => Results.Json(new { data = Platform.Profile(Account(r)) })));
             Signed(api.MapPost("/user/history-wallet", (HttpRequest r) => Results.Json(new { data = Account(r).Transactions })));
             Signed(api.MapPost("/payment/prepare", (HttpRequest r) =>

@@ -21,7 +21,6 @@ namespace CaldaTec.ApiStub
         private readonly Dictionary<string, (string Code, DateTime Expires)> _codes = new Dictionary<string, (string, DateTime)>();
         private readonly Dictionary<string, List<DateTime>> _codeRequests = new Dictionary<string, List<DateTime>>();
         private readonly Dictionary<string, Payment> _payments = new Dictionary<string, Payment>();
-        private readonly Dictionary<string, string> _pushTokens = new Dictionary<string, string>();
         private readonly Dictionary<string, Node> _files = new Dictionary<string, Node>();
 
         public Platform(Catalogue catalogue, string mediaFolder, string urlKey, string fileKey)
@@ -66,7 +65,7 @@ namespace CaldaTec.ApiStub
             }
         }
 
-        public IResult Verify(string countryCode, string mobile, string code, string deviceId, string deviceName)
+        public IResult Verify(string countryCode, string mobile, string code, string deviceId)
         {
             var number = countryCode + (mobile ?? "").TrimStart('0');
             lock (_lock)
@@ -104,22 +103,13 @@ namespace CaldaTec.ApiStub
                 return _accounts.FirstOrDefault(a => a.Uuid == uuid && a.Token != null && a.Token == token);
         }
 
-        public IResult SavePushToken(string deviceId, string pushToken)
-        {
-            if (string.IsNullOrEmpty(deviceId)) return Failure(StatusCodes.Status400BadRequest, "device_id is required");
-            lock (_lock) _pushTokens[deviceId] = pushToken;
-            return Results.Json(new { status = true });
-        }
-
-        public IResult UpdateProfile(Account account, string firstName, string lastName, string gender, string reagentCode)
+        public IResult UpdateProfile(Account account, string firstName, string lastName, string gender)
         {
             lock (_lock)
             {
                 account.FirstName = firstName ?? "";
                 account.LastName = lastName ?? "";
                 account.Gender = gender == "1" ? "1" : "0";
-                if (account.ReferredBy == null && _accounts.Any(a => a != account && a.ReagentCode == reagentCode))
-                    account.ReferredBy = reagentCode;
                 return Results.Json(new { status = true, user = Profile(account) });
             }
         }

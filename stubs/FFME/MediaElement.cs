@@ -70,23 +70,24 @@ namespace Unosquare.FFME
         }
 
         /// <summary>Opens the media and completes once it is open or has failed.</summary>
-        public Task Open(Uri uri)
+        public async Task Open(Uri uri)
         {
             var opened = new TaskCompletionSource<bool>();
-            RoutedEventHandler onOpened = null;
-            EventHandler<ExceptionRoutedEventArgs> onFailed = null;
-            onOpened = (sender, args) => opened.TrySetResult(true);
-            onFailed = (sender, args) => opened.TrySetException(args.ErrorException);
+            RoutedEventHandler onOpened = (sender, args) => opened.TrySetResult(true);
+            EventHandler<ExceptionRoutedEventArgs> onFailed = (sender, args) => opened.TrySetException(args.ErrorException);
             _player.MediaOpened += onOpened;
             _player.MediaFailed += onFailed;
-            _player.Source = uri;
-            _player.Pause();
-            return opened.Task.ContinueWith(task =>
+            try
+            {
+                _player.Source = uri;
+                _player.Pause();
+                await opened.Task;
+            }
+            finally
             {
                 _player.MediaOpened -= onOpened;
                 _player.MediaFailed -= onFailed;
-                return task;
-            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
+            }
         }
 
         public Task Play()

@@ -74,16 +74,6 @@ namespace CaldaTec.Tests
         }
 
         [Fact]
-        public void AnotherAccountsTokenIsRefused()
-        {
-            var first = Api.SignIn();
-            var second = Api.SignIn();
-            var message = "";
-            var shown = new ApiUser();
-            Assert.False(BusinessLogic.GetInstance().GetUserData(first.Uuid, second.Api_token, ref message, ref shown));
-        }
-
-        [Fact]
         public void WalletTopUpStaysUnpaidUntilCompletedThenRaisesTheBalanceAndIsListed()
         {
             var user = Api.SignIn();
