@@ -21,7 +21,8 @@ namespace CaldaTec.ApiStub
         private readonly Dictionary<string, (string Code, DateTime Expires)> _codes = new Dictionary<string, (string, DateTime)>();
         private readonly Dictionary<string, List<DateTime>> _codeRequests = new Dictionary<string, List<DateTime>>();
         private readonly Dictionary<string, Payment> _payments = new Dictionary<string, Payment>();
-        private readonly Dictionary<string, Node> _files = new Dictionary<string, Node>();
+        private readonly Dictionary<string, Node> _nodes;
+        private readonly Dictionary<string, Node> _files;
 
         public Platform(Catalogue catalogue, string mediaFolder, string urlKey, string fileKey)
         {
@@ -29,8 +30,8 @@ namespace CaldaTec.ApiStub
             _mediaFolder = mediaFolder;
             _urlKey = urlKey;
             _fileKey = fileKey;
-            foreach (var file in catalogue.Courses.SelectMany(course => course.SelfAndDescendants()).Where(node => node.IsFile))
-                _files[FileName(file)] = file;
+            _nodes = catalogue.Courses.SelectMany(course => course.SelfAndDescendants()).ToDictionary(node => node.Uuid);
+            _files = _nodes.Values.Where(node => node.IsFile).ToDictionary(FileName);
         }
 
         public Catalogue Catalogue { get; }
@@ -207,8 +208,8 @@ namespace CaldaTec.ApiStub
             lock (_lock)
             {
                 var product = Find(productUuid);
-                var discount = Catalogue.Discounts.FirstOrDefault(d => d.Code == code && d.ProductUuid == productUuid);
-                if (product == null || discount == null || SalePrice(account, product, null) == null)
+                var discount = DiscountFor(product, code);
+                if (discount == null || SalePrice(account, product, null) == null)
                     return Results.Json(new { status = false, message = "کد تخفیف معتبر نیست" });
                 var priceNew = SalePrice(account, product, code).Value;
                 return Results.Json(new
@@ -292,8 +293,10 @@ namespace CaldaTec.ApiStub
             return code;
         }
 
-        private Node Find(string uuid) =>
-            Catalogue.Courses.SelectMany(course => course.SelfAndDescendants()).FirstOrDefault(node => node.Uuid == uuid);
+        private Node Find(string uuid) => uuid != null && _nodes.TryGetValue(uuid, out var node) ? node : null;
+
+        private Discount DiscountFor(Node product, string code) =>
+            Catalogue.Discounts.FirstOrDefault(d => product != null && !string.IsNullOrEmpty(code) && d.Code == code && d.ProductUuid == product.Uuid);
 
         private static bool IsBought(Account account, Node node) =>
             account != null && node.SelfAndAncestors().Any(n => account.Bought.Contains(n.Uuid));
@@ -309,8 +312,7 @@ namespace CaldaTec.ApiStub
         private long? SalePrice(Account account, Node product, string code)
         {
             if (product == null || product.IsFile || PriceFor(account, product) <= 0) return null;
-            var discount = Catalogue.Discounts.FirstOrDefault(d => !string.IsNullOrEmpty(code) && d.Code == code && d.ProductUuid == product.Uuid);
-            return product.ListPrice - product.ListPrice * (discount?.Percent ?? 0) / 100;
+            return product.ListPrice - product.ListPrice * (DiscountFor(product, code)?.Percent ?? 0) / 100;
         }
 
         private void AddTransaction(Account account, long amount, int type, string name) =>
