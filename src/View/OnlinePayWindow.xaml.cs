@@ -18,7 +18,7 @@ namespace CaldaTec.View
             //we need to setting this to fix unsupported issue of browser by some payment sites
             //stackoverflow.com/questions/25001320/how-to-set-web-browser-control-to-use-latest-version-of-ie-in-wpf
             Registry.SetValue("HKEY_CURRENT_USER\\SOFTWARE\\Microsoft\\Internet Explorer\\MAIN\\FeatureControl\\" +
-                              "FEATURE_BROWSER_EMULATION", AppDomain.CurrentDomain.FriendlyName, 11001);
+                              "FEATURE_BROWSER_EMULATION", System.IO.Path.GetFileName(Environment.ProcessPath), 11001);
 
             this.Loaded += OnlinePayWindow_Loaded;
         }

@@ -122,7 +122,6 @@ namespace CaldaTec.View
                 // Record removals are saved in one call after the loop. If a delete throws
                 // partway, files already gone from disk stay gone and no removals are saved.
                 await _db.SaveAsync();
-                _db.Dispose();
                 GC.SuppressFinalize(files);
                 GC.Collect();
                 Application.Current.Invoke(() => { Mouse.OverrideCursor = null; });
@@ -196,6 +195,7 @@ namespace CaldaTec.View
 
         private void SettingWindow_OnUnloaded(object sender, RoutedEventArgs e)
         {
+            _db.Dispose();
         }
     }
 }

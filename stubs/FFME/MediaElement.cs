@@ -33,7 +33,7 @@ namespace Unosquare.FFME
         private readonly WpfMediaElement _player = new WpfMediaElement
         {
             LoadedBehavior = MediaState.Manual,
-            UnloadedBehavior = MediaState.Manual
+            UnloadedBehavior = MediaState.Close
         };
 
         public MediaElement()

@@ -68,7 +68,7 @@ namespace CaldaTec.Tests
 
             var withFiles = Single("class-english-1");
             Assert.True(withFiles.Result);
-            Assert.Equal(("60000", 2), (withFiles.Information.Price, withFiles.Files.Count));
+            Assert.Equal(("150000", 2), (withFiles.Information.Price, withFiles.Files.Count));
             Assert.Equal(new[] { "1", "3" }, withFiles.Files.Select(f => f.Type));
             Assert.All(withFiles.Files, f => Assert.Equal("", f.Path));
 
@@ -120,10 +120,10 @@ namespace CaldaTec.Tests
         public void AnOnlinePurchaseGivesAPaymentPageThatStaysUnpaid()
         {
             var payment = new OnlinePayResponse();
-            Assert.True(BusinessLogic.GetInstance().OnlinePay(_user.Uuid, _user.Api_token, "60000", "class-english-1", null, ref _message, ref payment));
+            Assert.True(BusinessLogic.GetInstance().OnlinePay(_user.Uuid, _user.Api_token, "150000", "class-english-1", null, ref _message, ref payment));
             using (var http = new HttpClient())
                 Assert.Contains("پرداخت نشده", http.GetStringAsync(payment.Url).Result);
-            Assert.Equal("60000", Single("class-english-1").Information.Price);
+            Assert.Equal("150000", Single("class-english-1").Information.Price);
         }
     }
 }
