@@ -209,9 +209,9 @@ namespace CaldaTec.ApiStub
             {
                 var product = Find(productUuid);
                 var discount = DiscountFor(product, code);
-                if (discount == null || SalePrice(account, product, null) == null)
+                var priceNew = SalePrice(account, product, code);
+                if (discount == null || priceNew == null)
                     return Results.Json(new { status = false, message = "کد تخفیف معتبر نیست" });
-                var priceNew = SalePrice(account, product, code).Value;
                 return Results.Json(new
                 {
                     status = true,
