@@ -65,14 +65,14 @@ namespace CaldaTec
                     }
 
                     DecryptConfiguration("");
-                    return;
+                    Environment.Exit(0);
                 }
 
                 var loadingWindow = new LoadigWindow();
                 loadingWindow.Show();
                 DecryptConfiguration("");
 
-                var uow = new UnitOfWork<QuaviriaDbContext>();
+                using var uow = new UnitOfWork<QuaviriaDbContext>();
 
                 var user = uow.UserRepository.Get(p => p.IsLoggedIn);
 
@@ -88,12 +88,12 @@ namespace CaldaTec
                 }
 
                 loadingWindow.Close();
-
-                uow.Dispose();
             }
             catch (Exception exception)
             {
                 Logger.GetInstance().WriteExceptionLog(exception);
+                MessageBox.Show(MessageReturn.GetInstance().ReturnMessageById("FailOperation"));
+                Shutdown();
             }
         }
 

@@ -56,7 +56,12 @@ namespace CaldaTec.Control
         {
             // courseId and the other public fields must be set before the control is loaded. The
             // course is fetched again on every Loaded event.
-            BusinessLogic.GetInstance().GetSingleCourse(user.Uuid, user.ApiToken, courseId, ref _classInformation, ref _responseMessage, ref courseFiles , ref classList);
+            if (!BusinessLogic.GetInstance().GetSingleCourse(user.Uuid, user.ApiToken, courseId, ref _classInformation, ref _responseMessage, ref courseFiles , ref classList))
+            {
+                MessageBox.Show(_responseMessage, MessageReturn.GetInstance().ReturnMessageById("FailOperation"),
+                    MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK, MessageBoxOptions.RtlReading);
+                return;
+            }
             // The count arrives as a string, so only the exact text "0" hides the row. Hidden, not
             // Collapsed, keeps the row's space in the layout.
             if (_classInformation.UserAccessCount != "0")

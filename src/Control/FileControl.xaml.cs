@@ -205,10 +205,8 @@ namespace CaldaTec.Control
                     System.IO.DriveInfo[] drive = System.IO.DriveInfo.GetDrives();
                     var disk = drive.First(p => p.Name == driveName);
 
-                    // Size is in bytes and is parsed as int, so a size above 2,147,483,647 (about
-                    // 2 GB) throws OverflowException. The catch below logs it and no download
-                    // starts.
-                    if (int.Parse(CourseFile.Size) > disk.AvailableFreeSpace)
+                    // Size is in bytes and is parsed as long, so files above 2 GB are compared too.
+                    if (long.Parse(CourseFile.Size) > disk.AvailableFreeSpace)
                     {
                         MessageBox.Show(MessageReturn.GetInstance().ReturnMessageById("NotEnoughSpaceToSave"));
                         Application.Current.Dispatcher.Invoke((Action)delegate
@@ -460,12 +458,12 @@ namespace CaldaTec.Control
         {
             try
             {
-                int intSize = int.Parse(size);
+                long intSize = long.Parse(size);
 
                 //Show Save mode By Mb
                 if (intSize >= 1048576)
                 {
-                    int redudundedSize = intSize / 1048576;
+                    long redudundedSize = intSize / 1048576;
 
                     //Show Save mode By gb
                     if (redudundedSize >= 1024)

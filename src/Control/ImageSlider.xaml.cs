@@ -150,7 +150,7 @@ namespace CaldaTec.Control
 
             // If several sliders share a cover, the first match decides whether the play button is
             // shown.
-            var slider = Sliders.FirstOrDefault(x => _baseUrl + @"/" + x.File.Cover == tag.ImageUri.AbsoluteUri);
+            var slider = Sliders.FirstOrDefault(x => new Uri(_baseUrl + @"/" + x.File.Cover) == tag.ImageUri);
             // A File.Type of 1 shows the play button. Int32.Parse throws if the type is not
             // numeric.
             if (Int32.Parse(slider.File.Type) == 1)

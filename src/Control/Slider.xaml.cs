@@ -107,14 +107,14 @@ namespace CaldaTec.Control
         #region Methods  
 
         /// <summary>
-        /// Wraps to 0 after the last URI: with three URIs, 0→1→2→0. _backItem and _frontItem hold
+        /// Wraps to 0 after the last item: with three items, 0→1→2→0. _backItem and _frontItem hold
         /// the names of the old and new items.
         /// </summary>
         private void Increment()
         {
             var oldIndex = CurrentCtrlIndex;
             CurrentCtrlIndex++;
-            if (CurrentCtrlIndex > MedialUris.Count - 1)
+            if (CurrentCtrlIndex > _transContainer.Items.Count - 1)
             {
                 CurrentCtrlIndex = 0;
             }
@@ -136,7 +136,7 @@ namespace CaldaTec.Control
 
             var currentMedia = x.Source;
 
-            MediaPlayerWindow mediaPlayerWindow = new MediaPlayerWindow(currentMedia.AbsolutePath);
+            MediaPlayerWindow mediaPlayerWindow = new MediaPlayerWindow(currentMedia.LocalPath);
             mediaPlayerWindow.ShowDialog();
         }
     }

@@ -48,9 +48,10 @@ namespace CaldaTec.Dilaogs
 
         private void UseDiscountButton_OnClick(object sender, RoutedEventArgs e)
         {
-            // Reset to the list price before each attempt, so a rejected code leaves the wallet
-            // check on the full price.
+            // Reset to the list price and no code before each attempt, so a rejected code leaves
+            // both payments on the full price.
             priceAfterDiscount = Price;
+            _disCountCode = null;
             var status =
                 BusinessLogic.GetInstance().ApplyDiscount(User.Uuid, User.ApiToken, ProductId,
                     DiscountTextBox.Text, ref _responseMessage, ref _applyDiscountResponse);
@@ -138,10 +139,9 @@ namespace CaldaTec.Dilaogs
             {
                 Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
             }));
-            // The balance must strictly exceed the price. With wallet "50000" and price "50000",
-            // the online branch runs. Non-numeric values, or values beyond Int32, make int.Parse
-            // throw.
-            if (int.Parse(User.Wallet) > int.Parse(priceAfterDiscount ?? Price))
+            // The balance must cover the price. With wallet "50000" and price "50000", the wallet
+            // pays. Non-numeric values, or values beyond Int32, make int.Parse throw.
+            if (int.Parse(User.Wallet) >= int.Parse(priceAfterDiscount ?? Price))
             {
                 var status = BusinessLogic.GetInstance().WalletPay(User.Uuid, User.ApiToken, ProductId,
                     _disCountCode, ref _responseMessage, ref _paymentResponse);

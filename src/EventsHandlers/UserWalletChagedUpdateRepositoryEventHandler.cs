@@ -22,9 +22,15 @@ namespace CaldaTec.EventsHandlers
         /// </summary>
         public async Task Handle(UserWalletChangedEvent notification, CancellationToken cancellationToken)
         {
-            DbContext.UserRepository.Update(notification.User);
-            await DbContext.SaveAsync();
-            DbContext.Dispose();
+            try
+            {
+                DbContext.UserRepository.Update(notification.User);
+                await DbContext.SaveAsync();
+            }
+            finally
+            {
+                DbContext.Dispose();
+            }
         }
     }
 }

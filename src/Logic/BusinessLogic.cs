@@ -32,9 +32,8 @@ namespace CaldaTec.Logic
         private string pageNo = "1";
         private string version = "1";
         /// <summary>
-        /// Starts empty, but GetSingleCourse and ApplyDiscount set it to "-1" and nothing resets
-        /// it. GetCourseClassesAll therefore sends an empty file_type only until one of those two
-        /// has run, and "-1" from then on.
+        /// The file_type GetCourseClassesAll sends. GetSingleCourse and ApplyDiscount use their own
+        /// "-1" and leave it empty.
         /// </summary>
         private string fileType = "";
         private string deviceOs = "3";
@@ -617,10 +616,8 @@ namespace CaldaTec.Logic
                     }
                     messageList = ml;
                 }
-                // Returns true whenever no exception is thrown, including on an unsuccessful HTTP
-                // status. messageList is replaced only on success, so on failure the caller keeps
-                // whatever list it passed in.
-                return result = true;
+                // messageList is replaced only on success; an unsuccessful HTTP status returns false.
+                return result;
             }
             catch (Exception ex)
             {
@@ -921,9 +918,7 @@ namespace CaldaTec.Logic
                 };
 
                 var request = new RestSharp.RestRequest("", Method.POST);
-                // Writes the shared field, not a local, so later GetCourseClassesAll calls also
-                // send file_type "-1".
-                fileType = "-1";
+                var fileType = "-1";
                 request.AddQueryParameter("uuid", uuid);
                 request.AddQueryParameter("api_token", apiToken);
                 request.AddQueryParameter("product_uuid", productId);
@@ -1134,8 +1129,10 @@ namespace CaldaTec.Logic
                     onlinePaymentResponse = data;
                 }
 
-                // No status-0 check on this path, so when no response arrives responseMessage is
-                // left unchanged.
+                if (response.StatusCode == 0)
+                {
+                    responseMessage = MessageReturn.GetInstance().ReturnMessageById("ConnectionError");
+                }
                 return result;
             }
             catch (Exception ex)
@@ -1161,9 +1158,8 @@ namespace CaldaTec.Logic
                 };
 
                 var request = new RestSharp.RestRequest("", Method.POST);
-                // Sets the shared fileType to "-1" even though this request never sends it. Later
-                // GetCourseClassesAll calls carry that value.
-                fileType = "-1";
+                // A local "-1" that this request never sends; the shared field is left as it is.
+                var fileType = "-1";
                 request.AddQueryParameter("uuid", uuid);
                 request.AddQueryParameter("api_token", apiToken);
                 request.AddQueryParameter("product_uuid", productId);

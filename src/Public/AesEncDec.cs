@@ -133,6 +133,8 @@ namespace CaldaTec.Public
                         fs.CopyTo(stream);
                         returnValue = true;
                     }
+                // The ciphertext is in the file with the digit appended; the caller is handed its name.
+                destFilename += returnValue1;
                 return returnValue;
             }
             catch (CryptographicException ex)
@@ -145,13 +147,13 @@ namespace CaldaTec.Public
         public bool DecryptFile(String srcFilename, ref String destFilename)
         {
             var KeyToUse = "YOUR_AES_KEY_16B";
-            byte[] KeyIV = Encoding.UTF8.GetBytes("0000000000000000");
+            byte[] KeyIV = new byte[16];
             var returnValue = false;
             var aes = Aes.Create();
             aes.Key = Encoding.UTF8.GetBytes(KeyToUse);
             aes.IV = KeyIV;
-            aes.Mode = CipherMode.ECB;
-            aes.Padding = PaddingMode.None;
+            aes.Mode = CipherMode.CBC;
+            aes.Padding = PaddingMode.PKCS7;
             ICryptoTransform cryptor = aes.CreateDecryptor(aes.Key, aes.IV);
             using (FileStream destination = new FileStream(destFilename, FileMode.CreateNew, FileAccess.Write, FileShare.None))
             using (CryptoStream stream = new CryptoStream(destination, cryptor, CryptoStreamMode.Write))
@@ -266,11 +268,12 @@ namespace CaldaTec.Public
             var KeyToUse = Encoding.UTF8.GetBytes("YOUR_AES_KEY_16B");
             var KeyIV = Encoding.UTF8.GetBytes("0000000000000000");
             int NoOfChunks = 4;
-            long ChunkSize = inputStream.Length / NoOfChunks;
+            // Whole 16-byte blocks, so that each chunk starts on a counter boundary.
+            long ChunkSize = inputStream.Length / NoOfChunks / 16 * 16;
             byte[] chunk1 = new byte[ChunkSize];
             byte[] chunk2 = new byte[ChunkSize];
             byte[] chunk3 = new byte[ChunkSize];
-            byte[] chunk4 = new byte[(ChunkSize) + (inputStream.Length % NoOfChunks)];
+            byte[] chunk4 = new byte[inputStream.Length - (NoOfChunks - 1) * ChunkSize];
 
             byte[][] Chunks = new byte[][]
             {
@@ -284,7 +287,15 @@ namespace CaldaTec.Public
 
             Parallel.For(0, NoOfChunks, delegate (int index)
             {
-                decryptedChuncks[index] = AesCtrTransformChunk(Chunks[index], KeyToUse, KeyIV);
+                // The chunk's counter is the IV plus the number of blocks before it.
+                var chunkIV = (byte[])KeyIV.Clone();
+                var carry = (ulong)(index * ChunkSize / 16);
+                for (var j = chunkIV.Length - 1; j >= 0 && carry != 0; j--, carry >>= 8)
+                {
+                    carry += chunkIV[j];
+                    chunkIV[j] = (byte)carry;
+                }
+                decryptedChuncks[index] = AesCtrTransformChunk(Chunks[index], KeyToUse, chunkIV);
             });
 
             for (int i = 0; i < NoOfChunks; i++)

@@ -24,6 +24,10 @@ namespace CaldaTec.Public
         private static FileManager _instance;
         public CancellationTokenSource tokenSource = null;
         private String fileKey = ResourceReader.GetInstance().GetFileKey();
+        /// <summary>
+        /// The temp files this class created, the only ones DeleteTempFiles removes.
+        /// </summary>
+        private readonly List<string> tempFiles = new List<string>();
 
         #endregion Fields
 
@@ -62,6 +66,7 @@ namespace CaldaTec.Public
                 string destFile = tmpPath + tempFile + ext;
                 FileInfo fileInfo = new FileInfo(fileName);
                 fileInfo.Attributes = FileAttributes.Temporary;
+                tempFiles.AddRange(new[] { fileName, destFile });
 
                 AesEncDec.GetInstance().AesCtrTransform(key, iv, File.Open(EncryptedFileName, FileMode.Open),
                     (File.Open(destFile, FileMode.Create, FileAccess.Write, FileShare.Read)));
@@ -87,6 +92,7 @@ namespace CaldaTec.Public
                 string destFile = tmpPath + tempFile + ext;
                 FileInfo fileInfo = new FileInfo(fileName);
                 fileInfo.Attributes = FileAttributes.Temporary;
+                tempFiles.AddRange(new[] { fileName, destFile });
                 tokenSource = new CancellationTokenSource();
                 CancellationToken token = tokenSource.Token;
 
@@ -186,6 +192,7 @@ namespace CaldaTec.Public
             catch
             {
                 reader.Close();
+                throw;
             }
             finally
             {
@@ -299,7 +306,7 @@ namespace CaldaTec.Public
         {
             string tmpPath = Path.GetTempPath();
             DirectoryInfo dir = new DirectoryInfo(tmpPath);
-            FileInfo[] fileInfo = dir.GetFiles("tmp*");
+            FileInfo[] fileInfo = dir.GetFiles("tmp*").Where(f => tempFiles.Contains(f.FullName)).ToArray();
             foreach (var item in fileInfo)
             {
                 try
@@ -321,7 +328,7 @@ namespace CaldaTec.Public
             string ext = System.IO.Path.GetExtension(fileName);
 
             var images = new List<string> { ".jpg", ".png", ".jpeg" };
-            var videos = new List<string> { ".mpg", ".mpeg", ".avi", ".mp4",".mkv",".mwv",".mpv",".3gp"};
+            var videos = new List<string> { ".mpg", ".mpeg", ".avi", ".mp4",".mkv",".wmv",".mpv",".3gp"};
             var audios = new List<string> { ".mp3", ".wma", ".wav" };
 
             if(ext.ToLower() == ".pdf")

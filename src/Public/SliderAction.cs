@@ -149,8 +149,15 @@ namespace CaldaTec.Public
             var courseFiles = new System.Collections.Generic.List<CourseFile>();
             var classList = new System.Collections.Generic.List<CourseClass>();
 
-            BusinessLogic.GetInstance().GetSingleCourse(_user.Uuid, _user.ApiToken, uuid, ref classInformation,
-                ref responseMessage, ref courseFiles, ref classList);
+            if (!BusinessLogic.GetInstance().GetSingleCourse(_user.Uuid, _user.ApiToken, uuid, ref classInformation,
+                ref responseMessage, ref courseFiles, ref classList))
+            {
+                Application.Current.Dispatcher.Invoke(() => { Mouse.OverrideCursor = null; });
+                MessageBox.Show(responseMessage, MessageReturn.GetInstance().ReturnMessageById("FailOperation"),
+                    MessageBoxButton.OK, MessageBoxImage.Warning,
+                    MessageBoxResult.OK, MessageBoxOptions.RtlReading);
+                return;
+            }
 
             var message = string.Empty;
             bool boughtIt = false;
@@ -241,7 +248,7 @@ namespace CaldaTec.Public
         {
             if (string.IsNullOrWhiteSpace(address)) return;
 
-            if (!address.StartsWith("https://"))
+            if (!address.StartsWith("https://") && !address.StartsWith("http://"))
             {
                 address = $"https://{address}";
             }

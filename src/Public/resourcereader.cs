@@ -89,9 +89,9 @@ namespace CaldaTec.Public
         {
             try
             {
-                var mangnmt = new ManagementClass("win32_processor");
+                using var mangnmt = new ManagementClass("win32_processor");
                 var mg = string.Empty;
-                var mo = mangnmt.GetInstances();
+                using var mo = mangnmt.GetInstances();
 
                 foreach (var o in mo)
                 {

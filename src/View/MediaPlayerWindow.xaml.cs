@@ -118,7 +118,7 @@ namespace CaldaTec.View
         #endregion
 
         #region OpenFile
-        private void OpenFileBtn_Click(object sender, RoutedEventArgs e)
+        private async void OpenFileBtn_Click(object sender, RoutedEventArgs e)
         {
             var openFileDialog = new OpenFileDialog()
             {
@@ -127,7 +127,8 @@ namespace CaldaTec.View
 
             if (openFileDialog.ShowDialog() != true) return;
             PlayerKeyControl("LoadFile");
-            TalreNia.Stop();
+            await TalreNia.Stop();
+            await TalreNia.Open(new Uri(openFileDialog.FileName));
         }
         #endregion
 
@@ -208,13 +209,13 @@ namespace CaldaTec.View
         {
             // Each click moves the level by 0.05, for example 0.50 → 0.45. Writing the slider also
             // raises ChangeVolume.
-            if (_volumeValue >= 0) _volumeValue -= 0.05;
+            _volumeValue = Math.Max(0, _volumeValue - 0.05);
             TalreNia.Volume = volumeSlider.Value = _volumeValue;
         }
 
         private void IncreaseVolumeBtn_Click(object sender, RoutedEventArgs e)
         {
-            if (_volumeValue <= 1) _volumeValue += 0.05;
+            _volumeValue = Math.Min(1, _volumeValue + 0.05);
             TalreNia.Volume = volumeSlider.Value = _volumeValue;
         }
 
@@ -328,6 +329,10 @@ namespace CaldaTec.View
                         MessageBoxButton.OK, MessageBoxImage.Hand);
                     Close();
                 }
+                finally
+                {
+                    process.Dispose();
+                }
             }
         }
 
@@ -351,7 +356,7 @@ namespace CaldaTec.View
             _speedRatio = 1;
             TalreNia.Position = TimeSpan.Zero;
             MediaDurationProgress.Value = DurationSlider.Value = 0;
-            PlayerKeyControl("Play");
+            PlayerKeyControl("Stop");
         }
         private void MediaPlayerWindow_Closed(object sender, EventArgs e)
         {

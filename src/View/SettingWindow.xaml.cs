@@ -67,8 +67,7 @@ namespace CaldaTec.View
             try
             {
                 var userDownloadDirectory = GetUserDownloadDirectory();
-                // A missing user folder throws here. The catch logs it, and no success message is
-                // shown.
+                // A missing user folder throws here. The catch logs it and reports the failure.
                 var files = Directory.GetFiles(userDownloadDirectory);
                 switch (fileType)
                 {
@@ -132,6 +131,7 @@ namespace CaldaTec.View
             {
                 Application.Current.Invoke(() => { Mouse.OverrideCursor = null; });
                 Logger.GetInstance().WriteExceptionLog(exc);
+                MessageBox.Show(MessageReturn.GetInstance().ReturnMessageById("FailOperation"));
             }
         }
 
@@ -160,10 +160,19 @@ namespace CaldaTec.View
                     "", MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.No)
                 return;
             Application.Current.Invoke(() => { Mouse.OverrideCursor = Cursors.Wait; });
+            try
+            {
                 await _db.DeleteAllDataExceptUserData();
-            Application.Current.Invoke(() => { Mouse.OverrideCursor = null; });
-            MessageBox.Show(MessageReturn.GetInstance().ReturnMessageById("OperationSuccess"),
-                "", MessageBoxButton.OK);
+                Application.Current.Invoke(() => { Mouse.OverrideCursor = null; });
+                MessageBox.Show(MessageReturn.GetInstance().ReturnMessageById("OperationSuccess"),
+                    "", MessageBoxButton.OK);
+            }
+            catch (Exception exc)
+            {
+                Application.Current.Invoke(() => { Mouse.OverrideCursor = null; });
+                Logger.GetInstance().WriteExceptionLog(exc);
+                MessageBox.Show(MessageReturn.GetInstance().ReturnMessageById("FailOperation"));
+            }
         }
 
         private async void DeleteAllFileButton_OnClick(object sender, RoutedEventArgs e)

@@ -141,7 +141,7 @@ namespace CaldaTec.View
                 }
                 else
                 {
-                    return;
+                    MessageBox.Show(_responseMessage, MessageReturn.GetInstance().ReturnMessageById("Warning"), MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK, MessageBoxOptions.RtlReading);
                 }
             }
             catch (Exception exception)
@@ -164,7 +164,7 @@ namespace CaldaTec.View
             {
 
                 // Only digits can be typed, so the parse sees digits. A number beyond int range
-                // throws OverflowException, which the catch below logs.
+                // throws OverflowException, which the catch below logs and reports.
                 if (!Validator.GetInstance().ValidateTextBox(WalletChargeAmountTxtBox)) return;
                 // Both bounds are inclusive: with limits 1000 and 500000, both 1000 and 500000
                 // pass and 999 is rejected.
@@ -210,6 +210,7 @@ namespace CaldaTec.View
             {
                 Application.Current.Dispatcher.Invoke(() => { Mouse.OverrideCursor = null; });
                 Logger.GetInstance().WriteExceptionLog(exception);
+                MessageBox.Show(MessageReturn.GetInstance().ReturnMessageById("FailOperation"));
             }
 
         }

@@ -227,6 +227,11 @@ namespace CaldaTec.View
                 new ContactUsWindow(quaviriaDetail).ShowDialog();
                 Container.Opacity = 1;
             }
+            else
+            {
+                Application.Current.Dispatcher.Invoke(() => { Mouse.OverrideCursor = null; });
+                MessageBox.Show(MessageReturn.GetInstance().ReturnMessageById("ConnectionError"));
+            }
         }
 
         private void SettingMenuItem_OnClick(object sender, RoutedEventArgs e)

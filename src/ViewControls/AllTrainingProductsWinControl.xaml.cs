@@ -277,8 +277,8 @@ namespace CaldaTec.ViewControls
 
                     };
 
-                    // The animation starts only when the title is wider than the 200-wide panel.
-                    if (labelWidth.Width > panel.Width)
+                    // The animation starts only when the title is wider than the 150-wide canvas.
+                    if (labelWidth.Width > canvas.Width)
                         label.BeginAnimation(Canvas.RightProperty, da);
 
                     var toggleButton = new System.Windows.Controls.Primitives.ToggleButton

@@ -74,11 +74,10 @@ namespace CaldaTec.ViewControls
                 {
                     SpecialOfferWrapPanel.Children.Add(layout);
                 }
-
-                // This runs only when GetSpecialOffer returns true, so an empty offer list still
-                // clears the busy cursor, but a false result leaves it as it is.
-                Application.Current.Dispatcher.Invoke(new Action(() => { Mouse.OverrideCursor = null; }));
             }
+
+            // The busy cursor is cleared whether or not the offers were fetched.
+            Application.Current.Dispatcher.Invoke(new Action(() => { Mouse.OverrideCursor = null; }));
 
         }
     }

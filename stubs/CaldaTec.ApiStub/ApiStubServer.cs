@@ -54,11 +54,12 @@ namespace CaldaTec.ApiStub
             app.MapGet("/media/{name}", (string name) => platform.Media(name));
             return app;
 
-            // A signed route answers 401 unless api_token is the current token of the account uuid names.
+            // A signed route answers 401, with a status and message as other refusals carry, unless
+            // api_token is the current token of the account uuid names.
             void Signed(RouteHandlerBuilder route) => route.AddEndpointFilter(async (context, next) =>
             {
                 var account = platform.Authorize(Q(context.HttpContext.Request, "uuid"), Q(context.HttpContext.Request, "api_token"));
-                if (account == null) return Results.StatusCode(StatusCodes.Status401Unauthorized);
+                if (account == null) return Results.Json(new { status = false, message = "نشست شما منقضی شده است" }, statusCode: StatusCodes.Status401Unauthorized);
                 context.HttpContext.Items[nameof(Account)] = account;
                 return await next(context);
             });

@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace System.Management
 {
-    public class ManagementClass
+    public class ManagementClass : IDisposable
     {
         private readonly string _path;
 
@@ -24,6 +24,11 @@ namespace System.Management
             if (string.Equals(_path, "win32_processor", StringComparison.OrdinalIgnoreCase))
                 instances.Add(new ManagementBaseObject(new Dictionary<string, object> { { "processorID", ProcessorId() } }));
             return new ManagementObjectCollection(instances);
+        }
+
+        /// <summary>Holds no handle here.</summary>
+        public void Dispose()
+        {
         }
 
         /// <summary>
@@ -51,7 +56,7 @@ namespace System.Management
         }
     }
 
-    public class ManagementObjectCollection : IEnumerable<ManagementBaseObject>
+    public class ManagementObjectCollection : IEnumerable<ManagementBaseObject>, IDisposable
     {
         private readonly List<ManagementBaseObject> _objects;
 
@@ -63,6 +68,11 @@ namespace System.Management
         public IEnumerator<ManagementBaseObject> GetEnumerator() => _objects.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+        /// <summary>Holds no handle here.</summary>
+        public void Dispose()
+        {
+        }
     }
 
     public class ManagementBaseObject

@@ -64,6 +64,38 @@ namespace CaldaTec.Tests
             Assert.Equal(FileType.Video, FileManager.GetInstance().GetFileType(opened));
             Assert.Equal(FileType.Pdf, FileManager.GetInstance().GetFileType("notes.PDF"));
             Assert.Equal(FileType.Order, FileManager.GetInstance().GetFileType("notes.txt"));
+            Assert.Equal(FileType.Video, FileManager.GetInstance().GetFileType("lesson.wmv"));
+
+            // On exit only the program's own temp files go; another program's stay.
+            var othersTempFile = Path.Combine(Path.GetTempPath(), "tmp-caldatec-tests-other.txt");
+            File.WriteAllText(othersTempFile, "another program's");
+            FileManager.GetInstance().DeleteTempFiles();
+            Assert.False(File.Exists(opened));
+            Assert.True(File.Exists(othersTempFile));
+            File.Delete(othersTempFile);
+        }
+
+        [Fact]
+        public void FilesEncryptedByTheProgramAreDecryptedBackWholeAndInParallelChunks()
+        {
+            var original = new byte[1000];
+            new Random(7).NextBytes(original);
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "caldatec-tests", Guid.NewGuid().ToString())).FullName;
+            var source = Path.Combine(folder, "notes.pdf");
+            File.WriteAllBytes(source, original);
+
+            var encrypted = Path.Combine(folder, "notes.enc");
+            Assert.True(AesEncDec.GetInstance().EcryptFile(source, ref encrypted));
+            var decrypted = Path.Combine(folder, "notes.dec");
+            Assert.True(AesEncDec.GetInstance().DecryptFile(encrypted, ref decrypted));
+            Assert.Equal(original, File.ReadAllBytes(decrypted));
+
+            var counterMode = new MemoryStream();
+            AesEncDec.GetInstance().AesCtrTransform(System.Text.Encoding.UTF8.GetBytes("YOUR_AES_KEY_16B"),
+                System.Text.Encoding.UTF8.GetBytes("0000000000000000"), new MemoryStream(original), counterMode);
+            var readable = new MemoryStream();
+            AesEncDec.GetInstance().CreateReadableFileParallel(new MemoryStream(counterMode.ToArray()), readable);
+            Assert.Equal(original, readable.ToArray());
         }
 
         [Fact]
@@ -72,6 +104,7 @@ namespace CaldaTec.Tests
             var messages = new List<Message>();
             Assert.True(BusinessLogic.GetInstance().GetUserMessages(_user.Uuid, _user.Api_token, ref _message, ref messages));
             Assert.Equal(new[] { "خوش آمدید", "دوره جدید" }, messages.Select(m => m.Title));
+            Assert.False(BusinessLogic.GetInstance().GetUserMessages(_user.Uuid, "expired-token", ref _message, ref messages));
         }
 
         [Fact]

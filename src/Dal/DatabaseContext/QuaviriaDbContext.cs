@@ -9,11 +9,11 @@ namespace CaldaTec.Dal.DatabaseContext
     public class QuaviriaDbContext : DbContext
     {
         /// <summary>
-        /// Passing false means disposing the context does not dispose the SQLite connection.
+        /// Passing true means disposing the context also disposes the SQLite connection.
         /// </summary>
         public QuaviriaDbContext()
             : base(new SQLiteConnection(ResourceReader.GetInstance().GetDbConfig()),
-                false)
+                true)
         {
         }
 

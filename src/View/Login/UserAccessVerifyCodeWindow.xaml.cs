@@ -191,7 +191,12 @@ namespace CaldaTec.View.Login
             Application.Current.Dispatcher.Invoke(() => { Mouse.OverrideCursor = Cursors.Wait; });
             // The resend response's expiry drives the restarted countdown, and the boxes are
             // re-enabled and cleared for the new code.
-            BusinessLogic.GetInstance().SendVerificationCode(_mobileNumber.Substring(1), _countryCode, ref _responseMessage, ref sendCodeResponse);
+            if (!BusinessLogic.GetInstance().SendVerificationCode(_mobileNumber.Substring(1), _countryCode, ref _responseMessage, ref sendCodeResponse))
+            {
+                Application.Current.Dispatcher.Invoke(() => { Mouse.OverrideCursor = null; });
+                MessageBox.Show(_responseMessage, MessageReturn.GetInstance().ReturnMessageById("Warning"), MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK, MessageBoxOptions.RtlReading);
+                return;
+            }
             var response = sendCodeResponse.Expire_time != null ? int.Parse(sendCodeResponse.Expire_time) : _countDownStartValue;
             CountDownTimer(response);
             TextBoxController(true);

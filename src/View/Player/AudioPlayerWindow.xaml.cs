@@ -168,6 +168,7 @@ namespace CaldaTec.View.Player
             // When the track ends, speed and position reset so the next Play starts from the
             // beginning at normal speed.
             AudioPlayer.SpeedRatio = 1;
+            SpeadMeterLabel.Content = $"{AudioPlayer.SpeedRatio}X";
             AudioPlayer.Position = TimeSpan.Zero;
             AudioPlayerProgressBar.Value = DurationSlider.Value = 0;
             PlayButton.Visibility = Visibility.Visible;

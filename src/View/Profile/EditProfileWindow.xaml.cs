@@ -138,9 +138,9 @@ namespace CaldaTec.View.Profile
 
 
                 // The main window receives the updated user and the current photo, which is either
-                // the picked image or the one loaded at startup.
+                // the picked image or the one loaded at startup; with neither it keeps its own.
                 WindowGenerator.GetGenerator().UpdateUser(User);
-                WindowGenerator.GetGenerator().ProfilePhoto.ImageSource = _profileImg;
+                if (_profileImg != null) WindowGenerator.GetGenerator().ProfilePhoto.ImageSource = _profileImg;
 
 
 

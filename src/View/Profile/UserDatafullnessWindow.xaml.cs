@@ -106,10 +106,11 @@ namespace CaldaTec.View.Profile
             // logged: the server save stands and no message is shown.
             try
             {
-                var _db = new UnitOfWork<Dal.DatabaseContext.QuaviriaDbContext>();
-                _db.UserRepository.Update(user);
-                _db.Save();
-                _db.Dispose();
+                using (var _db = new UnitOfWork<Dal.DatabaseContext.QuaviriaDbContext>())
+                {
+                    _db.UserRepository.Update(user);
+                    _db.Save();
+                }
             }
 
             catch (Exception ex)
