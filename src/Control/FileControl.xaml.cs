@@ -451,32 +451,31 @@ namespace CaldaTec.Control
         /// <summary>
         /// Takes a size in bytes and truncates with integer division at each step. For example,
         /// 1,572,864 gives "1 مگابایت", 1,073,741,824 gives "1 گیگابایت" and 1,023 gives "0 کیلو
-        /// بایت". Input that does not parse as int, including sizes of 2 GB and up, is returned
-        /// unchanged.
+        /// بایت". Input that does not parse as a number is returned unchanged.
         /// </summary>
         public static string DisplaySizeOfFile(string size)
         {
             try
             {
-                long intSize = long.Parse(size);
+                long sizeInBytes = long.Parse(size);
 
                 //Show Save mode By Mb
-                if (intSize >= 1048576)
+                if (sizeInBytes >= 1048576)
                 {
-                    long redudundedSize = intSize / 1048576;
+                    long roundedSize = sizeInBytes / 1048576;
 
                     //Show Save mode By gb
-                    if (redudundedSize >= 1024)
+                    if (roundedSize >= 1024)
                     {
-                        redudundedSize = redudundedSize / 1024;
-                        return $"{redudundedSize} گیگابایت ";
+                        roundedSize = roundedSize / 1024;
+                        return $"{roundedSize} گیگابایت ";
 
                     }
 
-                    return $"{redudundedSize} مگابایت";
+                    return $"{roundedSize} مگابایت";
                 }
 
-                return $"{intSize / 1024} کیلو بایت ";
+                return $"{sizeInBytes / 1024} کیلو بایت ";
 
             }
             catch (Exception)

@@ -143,8 +143,8 @@ namespace CaldaTec.Control
         {
             // Both user clicks and timer ticks arrive here, because PlaySlideShow checks the next
             // dot. Storing the index lets the timer continue from a clicked slide.
-            var trb = sender as RadioButton;
-            var tag = trb.Tag as RadioButtonTag;
+            var radioButton = sender as RadioButton;
+            var tag = radioButton.Tag as RadioButtonTag;
             imgFadeIn.Fill = new ImageBrush(new BitmapImage(tag.ImageUri));
             CurrentSourceIndex = tag.Index;
 

@@ -36,8 +36,8 @@ namespace CaldaTec.Control
             // such as "Images\a.jpg", which are combined into absolute paths because Uri needs an
             // absolute path here.
             var pics = Directory.GetFiles("Images");
-            string SystemUriFormat = Directory.GetCurrentDirectory();
-            var paths = pics.Select(x => Path.Combine(SystemUriFormat,x)).ToList();
+            string currentDirectory = Directory.GetCurrentDirectory();
+            var paths = pics.Select(x => Path.Combine(currentDirectory,x)).ToList();
             MedialUris = paths.Select(x => new Uri(x)).ToList();
         }
 
@@ -88,9 +88,9 @@ namespace CaldaTec.Control
         private void _transContainer_TransitionCompleted(object sender, EventArgs e)
         {
             Increment();
-            var _presenter = sender as TransitionPresenter;
+            var presenter = sender as TransitionPresenter;
 
-            if (_presenter.Items[CurrentCtrlIndex].GetType() == typeof(MediaElement))
+            if (presenter.Items[CurrentCtrlIndex].GetType() == typeof(MediaElement))
             {
                 PlayButton.Visibility = Visibility.Visible;
             }
@@ -132,9 +132,9 @@ namespace CaldaTec.Control
         /// </summary>
         private void PlayButton_OnClick(object sender, RoutedEventArgs e)
         {
-            var x = _transContainer.Items[CurrentCtrlIndex] as MediaElement;
+            var mediaElement = _transContainer.Items[CurrentCtrlIndex] as MediaElement;
 
-            var currentMedia = x.Source;
+            var currentMedia = mediaElement.Source;
 
             MediaPlayerWindow mediaPlayerWindow = new MediaPlayerWindow(currentMedia.LocalPath);
             mediaPlayerWindow.ShowDialog();

@@ -38,7 +38,7 @@ namespace CaldaTec.Control
         /// Type "1" shows File.Cover and any other type shows File.Path, appended as BaseUrl + "/"
         /// + name. A non-numeric Type makes int.Parse throw.
         /// </summary>
-        private void BannerControl_OnLoaded(object sender, RoutedEventArgs e)
+        private void SliderControl_OnLoaded(object sender, RoutedEventArgs e)
         {
             var uri = int.Parse(_slider.File.Type) == 1
                 ? new Uri(ResourceReader.GetInstance().GetBaseUrl() + "/" + _slider.File.Cover)

@@ -147,7 +147,7 @@ namespace CaldaTec.Logic
 
                 // Parsing runs before the status check, so a non-JSON error body throws and ends
                 // up as false through the catch.
-                var ResponceData = JObject.Parse(response.Content);
+                var responseData = JObject.Parse(response.Content);
                 var flag = response.IsSuccessful;
                 if (flag)
                 {
@@ -155,20 +155,20 @@ namespace CaldaTec.Logic
                     // catch returns false, and ApplicationDetails keeps its previous value.
                     var _ApplicationDetails = new ApplicationDetails
                     {
-                        ServerUrl = (ResponceData["settings"]["general"]["server_url"]).ToString(),
-                        FileUrl = (ResponceData["settings"]["general"]["file_url"]).ToString(),
-                        DiscountPercentOfBuyWithReagentCode = (ResponceData["settings"]["general"]["discountPercentOfBuyWithReagentCode"]).ToString(),
-                        ChargeWalletReagentCode = (ResponceData["settings"]["general"]["chargeWalletReagentCode"]).ToString(),
-                        RaychatLink = (ResponceData["settings"]["general"]["raychat_link"]).ToString(),
-                        CalculateBuyProductPercent = (ResponceData["settings"]["general"]["calculateBuyProductPercent"]).ToString(),
-                        WalletChargeMinimum = (ResponceData["settings"]["general"]["walletChargeMinimum"]).ToString(),
-                        WalletChargeMaximum = (ResponceData["settings"]["general"]["walletChargeMaximum"]).ToString(),
-                        ActiveCodeDuration = (ResponceData["settings"]["general"]["active_code_duration"]).ToString(),
-                        GiftPercentOfBuyWithReagentCode = (ResponceData["settings"]["general"]["giftPercentOfBuyWithReagentCode"]).ToString(),
-                        GiftForRegisterUser = (ResponceData["settings"]["general"]["giftForRegisterUser"]).ToString(),
-                        WatermarkSize = (ResponceData["settings"]["general"]["watermark_size"]).ToString(),
-                        WatermarkColor = (ResponceData["settings"]["general"]["watermark_color"]).ToString(),
-                        WatermarkPosition = (ResponceData["settings"]["general"]["watermark_position"]).ToString()
+                        ServerUrl = (responseData["settings"]["general"]["server_url"]).ToString(),
+                        FileUrl = (responseData["settings"]["general"]["file_url"]).ToString(),
+                        DiscountPercentOfBuyWithReagentCode = (responseData["settings"]["general"]["discountPercentOfBuyWithReagentCode"]).ToString(),
+                        ChargeWalletReagentCode = (responseData["settings"]["general"]["chargeWalletReagentCode"]).ToString(),
+                        RaychatLink = (responseData["settings"]["general"]["raychat_link"]).ToString(),
+                        CalculateBuyProductPercent = (responseData["settings"]["general"]["calculateBuyProductPercent"]).ToString(),
+                        WalletChargeMinimum = (responseData["settings"]["general"]["walletChargeMinimum"]).ToString(),
+                        WalletChargeMaximum = (responseData["settings"]["general"]["walletChargeMaximum"]).ToString(),
+                        ActiveCodeDuration = (responseData["settings"]["general"]["active_code_duration"]).ToString(),
+                        GiftPercentOfBuyWithReagentCode = (responseData["settings"]["general"]["giftPercentOfBuyWithReagentCode"]).ToString(),
+                        GiftForRegisterUser = (responseData["settings"]["general"]["giftForRegisterUser"]).ToString(),
+                        WatermarkSize = (responseData["settings"]["general"]["watermark_size"]).ToString(),
+                        WatermarkColor = (responseData["settings"]["general"]["watermark_color"]).ToString(),
+                        WatermarkPosition = (responseData["settings"]["general"]["watermark_position"]).ToString()
                     };
                     ApplicationDetails = _ApplicationDetails;
                 }

@@ -117,7 +117,7 @@ namespace CaldaTec.Public
             try
             {
                 var rand = new Random();
-                var returnValue1 = rand.Next(10).ToString();
+                var randomDigit = rand.Next(10).ToString();
                 var aes = Aes.Create();
                 aes.Key = Encoding.UTF8.GetBytes(keyToUse);
                 aes.IV = keyIV;
@@ -125,7 +125,7 @@ namespace CaldaTec.Public
                 aes.Padding = PaddingMode.PKCS7;
                 var cryptor = aes.CreateEncryptor(aes.Key, aes.IV);
 
-                using (Stream destination = new FileStream(destFilename + returnValue1, FileMode.Create))
+                using (Stream destination = new FileStream(destFilename + randomDigit, FileMode.Create))
                 using (Stream file = new FileStream(destFilename, FileMode.CreateNew, FileAccess.Write, FileShare.None)) // Fily which is created as dummy
                 using (var stream = new CryptoStream(destination, cryptor, CryptoStreamMode.Write))
                     using (var fs = new FileStream(srcFilename, FileMode.Open, FileAccess.Read, FileShare.Read))
@@ -134,7 +134,7 @@ namespace CaldaTec.Public
                         returnValue = true;
                     }
                 // The ciphertext is in the file with the digit appended; the caller is handed its name.
-                destFilename += returnValue1;
+                destFilename += randomDigit;
                 return returnValue;
             }
             catch (CryptographicException ex)
@@ -210,9 +210,9 @@ namespace CaldaTec.Public
                         }
                     }
 
-                    foreach (var b2 in counterModeBlock)
+                    foreach (var maskByte in counterModeBlock)
                     {
-                        xorMask.Enqueue(b2);
+                        xorMask.Enqueue(maskByte);
                     }
                 }
 
@@ -246,15 +246,15 @@ namespace CaldaTec.Public
 
                     counterEncryptor.TransformBlock(counter, 0, counter.Length, counterModeBlock, 0);
 
-                    for (var j2 = counter.Length - 1; j2 >= 0; j2--)
+                    for (var j = counter.Length - 1; j >= 0; j--)
                     {
-                        if (++counter[j2] != 0)
+                        if (++counter[j] != 0)
                             break;
                     }
 
-                    foreach (var b2 in counterModeBlock)
+                    foreach (var maskByte in counterModeBlock)
                     {
-                        xorMask.Enqueue(b2);
+                        xorMask.Enqueue(maskByte);
                     }
                 }
                 var mask = xorMask.Dequeue();

@@ -89,17 +89,17 @@ namespace CaldaTec.Public
         {
             try
             {
-                using var mangnmt = new ManagementClass("win32_processor");
-                var mg = string.Empty;
-                using var mo = mangnmt.GetInstances();
+                using var processorClass = new ManagementClass("win32_processor");
+                var processorId = string.Empty;
+                using var processors = processorClass.GetInstances();
 
-                foreach (var o in mo)
+                foreach (var processor in processors)
                 {
-                    mg = o.Properties["processorID"].Value.ToString();
+                    processorId = processor.Properties["processorID"].Value.ToString();
                     break;
                 }
 
-                return mg;
+                return processorId;
             }
             catch (Exception exception)
             {

@@ -72,14 +72,14 @@ public partial class AccessWinControl : UserControl
 
         // The dialog gets the balance, token and id from the current user at the time of the
         // click.
-        var wcw = new WalletChargeWindow
+        var walletChargeWindow = new WalletChargeWindow
         {
             walletBalance = _user.Wallet,
             apiToken = _user.ApiToken,
             uuid = _user.Uuid
         };
         // ShowDialog is modal and blocks this handler until the top-up window closes.
-        wcw.ShowDialog();
+        walletChargeWindow.ShowDialog();
     }
 
     private async void MyCoursesBorder_OnMouseDown(object sender, MouseButtonEventArgs e)
@@ -136,8 +136,8 @@ public partial class AccessWinControl : UserControl
             return;
         }
 
-        var mbw = new MessageBoxWindow(_user);
-        mbw.ShowDialog();
+        var messageBoxWindow = new MessageBoxWindow(_user);
+        messageBoxWindow.ShowDialog();
     }
 
     private async void SpecialOfferBorder_OnMouseDown(object sender, MouseButtonEventArgs e)

@@ -104,8 +104,8 @@ namespace CaldaTec.ViewControls
                 }
                 else
                 {
-                    var tog = FilterPanel.Children.Cast<System.Windows.Controls.Primitives.ToggleButton>().FirstOrDefault(x => (string)x.Tag == CategoryUuid);
-                    tog.IsChecked = true;
+                    var toggleButton = FilterPanel.Children.Cast<System.Windows.Controls.Primitives.ToggleButton>().FirstOrDefault(x => (string)x.Tag == CategoryUuid);
+                    toggleButton.IsChecked = true;
                 }
             }
 
@@ -190,8 +190,8 @@ namespace CaldaTec.ViewControls
             // Reset to the full list before each filter. The search takes it by ref, and whatever
             // it leaves there is what gets displayed.
             _allCourseListCopy = _allCourseList;
-            var ss = (System.Windows.Controls.Primitives.ToggleButton)sender;
-            var key = ss.Tag.ToString();
+            var toggleButton = (System.Windows.Controls.Primitives.ToggleButton)sender;
+            var key = toggleButton.Tag.ToString();
             ToggleButtonControl(key);
 
             ListManagement.GetInstance().SerachCourseCategoryListByKeyValue(ref _allCourseListCopy, key);

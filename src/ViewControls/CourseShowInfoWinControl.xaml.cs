@@ -67,7 +67,7 @@ namespace CaldaTec.ViewControls
 
         private void CourseShowInfoWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            var c_show_more = new CourseShowMoreControl()
+            var showMoreControl = new CourseShowMoreControl()
             {
                 PreviewsUserControl = _baseControl,
                 Course = Course,
@@ -90,11 +90,11 @@ namespace CaldaTec.ViewControls
             // paid-status literal.
             if (string.IsNullOrEmpty(CoursePrice) || CoursePrice.Equals("پرداخت شده"))
             {
-                c_show_more.PayBtn.IsEnabled = false;
+                showMoreControl.PayBtn.IsEnabled = false;
             }
 
             CourseMorePanel.Children.Clear();
-            CourseMorePanel.Children.Add(c_show_more);
+            CourseMorePanel.Children.Add(showMoreControl);
 
             // Classes are fetched only when ClassInformation is null; otherwise the ClassList
             // already assigned is used. If the fetch fails, the cursor is reset first so the

@@ -55,8 +55,8 @@ namespace CaldaTec.View.Login
             MobileHintLbl.Content = _verifyMobileHint;
             // Expire_time holds seconds as a string. Null falls back to 90, and a non-numeric
             // value makes int.Parse throw.
-            var response = sendCodeResponse.Expire_time != null ? int.Parse(sendCodeResponse.Expire_time) : _countDownStartValue;
-            CountDownTimer(response);
+            var countDownStartValue = sendCodeResponse.Expire_time != null ? int.Parse(sendCodeResponse.Expire_time) : _countDownStartValue;
+            CountDownTimer(countDownStartValue);
         }
 
         private void VerifyCodeBtn_Click(object sender, RoutedEventArgs e)
@@ -197,8 +197,8 @@ namespace CaldaTec.View.Login
                 MessageBox.Show(_responseMessage, MessageReturn.GetInstance().ReturnMessageById("Warning"), MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK, MessageBoxOptions.RtlReading);
                 return;
             }
-            var response = sendCodeResponse.Expire_time != null ? int.Parse(sendCodeResponse.Expire_time) : _countDownStartValue;
-            CountDownTimer(response);
+            var countDownStartValue = sendCodeResponse.Expire_time != null ? int.Parse(sendCodeResponse.Expire_time) : _countDownStartValue;
+            CountDownTimer(countDownStartValue);
             TextBoxController(true);
             CodeFirstPartTextBox.Focus();
             Application.Current.Dispatcher.Invoke(() => { Mouse.OverrideCursor = null; });

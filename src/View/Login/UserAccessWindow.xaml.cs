@@ -55,7 +55,7 @@ namespace CaldaTec.View.Login
             var result = BusinessLogic.GetInstance().SendVerificationCode(MobileNoTxtBox.Text, countryCode, ref _responseMessage, ref _sendCodeResponse);
             if (result)
             {
-                var UserAccessVerifyCodeWindow = new UserAccessVerifyCodeWindow(new UnitOfWork<Dal.DatabaseContext.QuaviriaDbContext>())
+                var verifyCodeWindow = new UserAccessVerifyCodeWindow(new UnitOfWork<Dal.DatabaseContext.QuaviriaDbContext>())
                 {
                     _mobileNumber = MobileNoTxtBox.Text,
                     sendCodeResponse = _sendCodeResponse,
@@ -64,7 +64,7 @@ namespace CaldaTec.View.Login
                 Application.Current.Dispatcher.Invoke(() => { Mouse.OverrideCursor = null; });
                 // The next window is shown before this one closes, so a window stays open
                 // throughout the switch.
-                UserAccessVerifyCodeWindow.Show();
+                verifyCodeWindow.Show();
                 Close();
             }
             else

@@ -106,10 +106,10 @@ namespace CaldaTec.View.Profile
             // logged: the server save stands and no message is shown.
             try
             {
-                using (var _db = new UnitOfWork<Dal.DatabaseContext.QuaviriaDbContext>())
+                using (var db = new UnitOfWork<Dal.DatabaseContext.QuaviriaDbContext>())
                 {
-                    _db.UserRepository.Update(user);
-                    _db.Save();
+                    db.UserRepository.Update(user);
+                    db.Save();
                 }
             }
 
