@@ -137,8 +137,7 @@ namespace CaldaTec.Control
             {
                 // IsPayed is always false in this branch, so this hides download and shows the
                 // lock.
-                var downloadableFlag = IsPayed;
-                IsDownloadable(downloadableFlag);
+                IsDownloadable(IsPayed);
             }
             
             // This runs after the paid branch. A class priced "-3" therefore hides every action

@@ -118,8 +118,7 @@ namespace CaldaTec.Control
             // triggers no transition during setup.
             foreach (var uri in _imageUris)
             {
-                var t = Resources["RadioButtonTemplate"] as RadioButton;
-                var source = t;
+                var source = Resources["RadioButtonTemplate"] as RadioButton;
                 source.Name = $"RadioButton{i}";
                 source.Tag = new RadioButtonTag() { ImageUri = uri, Index = i };
                 source.IsChecked = i == 0;

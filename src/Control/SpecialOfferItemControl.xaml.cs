@@ -27,7 +27,6 @@ namespace CaldaTec.Control
         {
             _offerDetail = offerDetail;
             _user = user;
-            _user = user;
             _previewsUserControl = previewsUserControl;
             InitializeComponent();
         }

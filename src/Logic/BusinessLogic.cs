@@ -32,8 +32,8 @@ namespace CaldaTec.Logic
         private string pageNo = "1";
         private string version = "1";
         /// <summary>
-        /// The file_type GetCourseClassesAll sends. GetSingleCourse and ApplyDiscount use their own
-        /// "-1" and leave it empty.
+        /// The file_type GetCourseClassesAll sends. GetSingleCourse uses its own "-1" and leaves it
+        /// empty.
         /// </summary>
         private string fileType = "";
         private string deviceOs = "3";
@@ -131,13 +131,12 @@ namespace CaldaTec.Logic
 
                             // A 2xx reply with an empty body leaves responseObject null. These
                             // reads then throw and the catch reports ConnectionError.
-                            UserSendVerficationResponse data = new UserSendVerficationResponse
+                            responseDetails = new UserSendVerficationResponse
                             {
                                 Status = responseObject["status"].ToString(),
                                 Active_duration = responseObject["active_duration"].ToString(),
                                 Expire_time = responseObject["expire_time"].ToString(),
                             };
-                            responseDetails = data;
                         }
                         return result;
                 }
@@ -184,7 +183,7 @@ namespace CaldaTec.Logic
                 {
                     // Image is always null here. The token and profile come from the "data" object
                     // of the verification reply.
-                    User data = new User
+                    userInfo = new User
                     {
                         Api_token = responseObject["data"]["api_token"].ToString(),
                         Uuid = responseObject["data"]["uuid"].ToString(),
@@ -197,8 +196,6 @@ namespace CaldaTec.Logic
                         Wallet = responseObject["data"]["wallet"].ToString(),
                         Status = responseObject["data"]["status"].ToString(),
                     };
-
-                    userInfo = data;
                 }
                 else if (responseObject != null && !bool.Parse(responseObject["status"].ToString()))
                 {
@@ -256,7 +253,7 @@ namespace CaldaTec.Logic
                 {
                     // This endpoint nests the profile under "user" with status at the top level,
                     // unlike the "data" nesting of the verification and show replies.
-                    User data = new User
+                    userInfo = new User
                     {
                         Uuid = responseObject["user"]["uuid"].ToString(),
                         FirstName = responseObject["user"]["firstName"].ToString(),
@@ -268,8 +265,6 @@ namespace CaldaTec.Logic
                         Wallet = responseObject["user"]["wallet"].ToString(),
                         Status = responseObject["status"].ToString(),
                     };
-
-                    userInfo = data;
                     // The names sent are written over the reply's values. The token is never read
                     // from this reply, so the one passed in is kept.
                     userInfo.FirstName = firstName;
@@ -321,7 +316,7 @@ namespace CaldaTec.Logic
                 {
                     // Returns the stored-user model, marked as logged in and carrying the token
                     // passed in, since the reply does not supply one.
-                    Model.DbModels.User data = new Model.DbModels.User
+                    userInfo = new Model.DbModels.User
                     {
                         Uuid = responseObject["user"]["uuid"].ToString(),
                         ApiToken = apiToken,
@@ -335,7 +330,6 @@ namespace CaldaTec.Logic
                         Status = responseObject["status"].ToString(),
                         IsLoggedIn = true
                     };
-                    userInfo = data;
                 }
                 if (response.StatusCode == 0)
                 {
@@ -380,7 +374,7 @@ namespace CaldaTec.Logic
                 {
                     // The show reply is not read for a status, so Status is always null on this
                     // path.
-                    User data = new User
+                    userInfo = new User
                     {
                         Uuid = responseObject["data"]["uuid"].ToString(),
                         FirstName = responseObject["data"]["firstName"].ToString(),
@@ -392,8 +386,6 @@ namespace CaldaTec.Logic
                         Wallet = responseObject["data"]["wallet"].ToString(),
                         Status = null
                     };
-
-                    userInfo = data;
 
                 }
                 if (response.StatusCode == 0)
@@ -452,12 +444,11 @@ namespace CaldaTec.Logic
                 var result = response.IsSuccessful;
                 if (result)
                 {
-                    Wallet_Charge_Response data = new Wallet_Charge_Response
+                    walletChargeResponse = new Wallet_Charge_Response
                     {
                         Url = responseObject["url"].ToString(),
                         Status = responseObject["status"].ToString(),
                     };
-                    walletChargeResponse = data;
                 }
                 if (response.StatusCode == 0)
                 {
@@ -565,8 +556,7 @@ namespace CaldaTec.Logic
                 response.ContentType = "application/json";
                 var responseObject = JObject.Parse(response.Content);
 
-                var result = response.IsSuccessful;
-                return result;
+                return response.IsSuccessful;
             }
             catch (Exception ex)
             {
@@ -936,7 +926,7 @@ namespace CaldaTec.Logic
                 {
                     List<CourseFile> files = new List<CourseFile>();
 
-                    ClassInformation info = new ClassInformation
+                    classInformation = new ClassInformation
                     {
                         Uuid = responseObject["data"]["information"]["uuid"].ToString(),
                         Title = responseObject["data"]["information"]["title"].ToString(),
@@ -959,8 +949,6 @@ namespace CaldaTec.Logic
                             responseObject["data"]["information"]["progress_percent"].ToString(),
                         Slider = responseObject["data"]["information"]["slider"]?.ToObject<List<Slider>>()
                     };
-
-                    classInformation = info;
 
                     // classInformation is already assigned by this point. An empty list returns
                     // false with FilesNotUploaded, but the caller still receives the course
@@ -1070,12 +1058,11 @@ namespace CaldaTec.Logic
                 var result = response.IsSuccessful;
                 // The reply body is never read. Statue holds bool.ToString ("True" or "False"),
                 // and Message is a fixed text chosen by the HTTP outcome alone.
-                Wallet_Pay_response data = new Wallet_Pay_response
+                walletPayResponse = new Wallet_Pay_response
                 {
                     Statue = result.ToString(),
                     Message = result == true ? "پرداخت با موفقیت انجام شد" : "پرداخت انجام نشد"
                 };
-                walletPayResponse = data;
                 // responseMessage is set only on an exception. A failed HTTP status leaves it
                 // unchanged.
                 return result;
@@ -1121,12 +1108,11 @@ namespace CaldaTec.Logic
                 {
                     // The returned url is the payment page to open. It is read only from a 2xx
                     // reply.
-                    OnlinePayResponse data = new OnlinePayResponse
+                    onlinePaymentResponse = new OnlinePayResponse
                     {
                         Url = responseObject["url"].ToString(),
                         Status = responseObject["status"].ToString()
                     };
-                    onlinePaymentResponse = data;
                 }
 
                 if (response.StatusCode == 0)
@@ -1158,8 +1144,6 @@ namespace CaldaTec.Logic
                 };
 
                 var request = new RestSharp.RestRequest("", Method.POST);
-                // A local "-1" that this request never sends; the shared field is left as it is.
-                var fileType = "-1";
                 request.AddQueryParameter("uuid", uuid);
                 request.AddQueryParameter("api_token", apiToken);
                 request.AddQueryParameter("product_uuid", productId);

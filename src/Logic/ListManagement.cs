@@ -29,8 +29,7 @@ namespace CaldaTec.Logic
         /// </summary>
         public bool SerachCourseCategoryListByKeyValue(ref List<CourseCategory> ListName, string KeyValue)
         {
-            var Result = ListName.Where(courseCategory => courseCategory.Parent_uuid == KeyValue);
-            ListName = Result.ToList();
+            ListName = ListName.Where(courseCategory => courseCategory.Parent_uuid == KeyValue).ToList();
             return true;
         }
         /// <summary>

@@ -68,7 +68,7 @@ namespace CaldaTec.Logic
                     // A body that is not JSON throws here, and the catch below turns that into
                     // false.
                     var serviceData = JObject.Parse(response.Content);
-                    var _contactUsDetail = new ContactUsDetail
+                    contactUsDetail = new ContactUsDetail
                     {
                         AboutUs = serviceData["about-us"]?["communication"]?["about_us"]?.ToString(),
                         Address = serviceData["about-us"]?["communication"]?["address"]?.ToString(),
@@ -82,7 +82,6 @@ namespace CaldaTec.Logic
                         Youtube = serviceData["about-us"]?["social_networks"]?["youtube"]?.ToString(),
                         Email = serviceData["about-us"]?["communication"]?["email"]?.ToString()
                     };
-                    contactUsDetail = _contactUsDetail;
                     return true;
                 }
                 else
@@ -112,8 +111,7 @@ namespace CaldaTec.Logic
                 request.AddQueryParameter("device_os", deviceOs);
                 IRestResponse response = client.Execute(request);
                 response.ContentType = "application/json";
-                var flag = response.IsSuccessful ? true : false;
-                return flag;
+                return response.IsSuccessful;
             }
             catch (Exception e)
             {
@@ -126,7 +124,7 @@ namespace CaldaTec.Logic
         /// Uses the uuid, apiToken and pushToken passed in, which hide the fields of the same name.
         /// device_id still comes from the stored device id.
         /// </summary>
-        public bool ApplicationDetails(string uuid, string apiToken, string pushToken, ref ApplicationDetails ApplicationDetails)
+        public bool ApplicationDetails(string uuid, string apiToken, string pushToken, ref ApplicationDetails applicationDetails)
         {
             try
             {
@@ -152,25 +150,24 @@ namespace CaldaTec.Logic
                 if (flag)
                 {
                     // These lookups do not use null-conditionals. Any missing key throws, the
-                    // catch returns false, and ApplicationDetails keeps its previous value.
-                    var _ApplicationDetails = new ApplicationDetails
+                    // catch returns false, and applicationDetails keeps its previous value.
+                    applicationDetails = new ApplicationDetails
                     {
-                        ServerUrl = (responseData["settings"]["general"]["server_url"]).ToString(),
-                        FileUrl = (responseData["settings"]["general"]["file_url"]).ToString(),
-                        DiscountPercentOfBuyWithReagentCode = (responseData["settings"]["general"]["discountPercentOfBuyWithReagentCode"]).ToString(),
-                        ChargeWalletReagentCode = (responseData["settings"]["general"]["chargeWalletReagentCode"]).ToString(),
-                        RaychatLink = (responseData["settings"]["general"]["raychat_link"]).ToString(),
-                        CalculateBuyProductPercent = (responseData["settings"]["general"]["calculateBuyProductPercent"]).ToString(),
-                        WalletChargeMinimum = (responseData["settings"]["general"]["walletChargeMinimum"]).ToString(),
-                        WalletChargeMaximum = (responseData["settings"]["general"]["walletChargeMaximum"]).ToString(),
-                        ActiveCodeDuration = (responseData["settings"]["general"]["active_code_duration"]).ToString(),
-                        GiftPercentOfBuyWithReagentCode = (responseData["settings"]["general"]["giftPercentOfBuyWithReagentCode"]).ToString(),
-                        GiftForRegisterUser = (responseData["settings"]["general"]["giftForRegisterUser"]).ToString(),
-                        WatermarkSize = (responseData["settings"]["general"]["watermark_size"]).ToString(),
-                        WatermarkColor = (responseData["settings"]["general"]["watermark_color"]).ToString(),
-                        WatermarkPosition = (responseData["settings"]["general"]["watermark_position"]).ToString()
+                        ServerUrl = responseData["settings"]["general"]["server_url"].ToString(),
+                        FileUrl = responseData["settings"]["general"]["file_url"].ToString(),
+                        DiscountPercentOfBuyWithReagentCode = responseData["settings"]["general"]["discountPercentOfBuyWithReagentCode"].ToString(),
+                        ChargeWalletReagentCode = responseData["settings"]["general"]["chargeWalletReagentCode"].ToString(),
+                        RaychatLink = responseData["settings"]["general"]["raychat_link"].ToString(),
+                        CalculateBuyProductPercent = responseData["settings"]["general"]["calculateBuyProductPercent"].ToString(),
+                        WalletChargeMinimum = responseData["settings"]["general"]["walletChargeMinimum"].ToString(),
+                        WalletChargeMaximum = responseData["settings"]["general"]["walletChargeMaximum"].ToString(),
+                        ActiveCodeDuration = responseData["settings"]["general"]["active_code_duration"].ToString(),
+                        GiftPercentOfBuyWithReagentCode = responseData["settings"]["general"]["giftPercentOfBuyWithReagentCode"].ToString(),
+                        GiftForRegisterUser = responseData["settings"]["general"]["giftForRegisterUser"].ToString(),
+                        WatermarkSize = responseData["settings"]["general"]["watermark_size"].ToString(),
+                        WatermarkColor = responseData["settings"]["general"]["watermark_color"].ToString(),
+                        WatermarkPosition = responseData["settings"]["general"]["watermark_position"].ToString()
                     };
-                    ApplicationDetails = _ApplicationDetails;
                 }
                 return flag;
             }
@@ -202,8 +199,7 @@ namespace CaldaTec.Logic
 
                 IRestResponse response = client.Execute(request);
                 response.ContentType = "application/json";
-                var flag = response.IsSuccessful ? true : false;
-                return flag;
+                return response.IsSuccessful;
             }
             catch (Exception e)
             {

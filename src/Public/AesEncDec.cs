@@ -62,8 +62,7 @@ namespace CaldaTec.Public
                         }
                     }
                 }
-                string Output = Convert.ToBase64String((encrypted));
-                return Output;
+                return Convert.ToBase64String(encrypted);
             }
             catch (CryptographicException ex)
             {
@@ -95,8 +94,7 @@ namespace CaldaTec.Public
                             {
                                 // Read the decrypted bytes from the decrypting stream
                                 // and place them in a string.
-                                string plaintext = srDecrypt.ReadToEnd();
-                                return plaintext;
+                                return srDecrypt.ReadToEnd();
                             }
                         }
                     }
@@ -217,7 +215,7 @@ namespace CaldaTec.Public
                 }
 
                 var mask = xorMask.Dequeue();
-                outputStream.WriteByte((byte)(((byte)b) ^ mask));
+                outputStream.WriteByte((byte)(b ^ mask));
             }
             outputStream.Close();
             inputStream.Close();
@@ -258,7 +256,7 @@ namespace CaldaTec.Public
                     }
                 }
                 var mask = xorMask.Dequeue();
-                transformedChunk[i] = ((byte)(chunkBytes[i] ^ mask));
+                transformedChunk[i] = (byte)(chunkBytes[i] ^ mask);
             }
             return transformedChunk;
         }

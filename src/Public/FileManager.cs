@@ -119,7 +119,6 @@ namespace CaldaTec.Public
         /// <returns></returns>
         public bool WriteXml(OfflineData Data, string Path)
         {
-            string currentDir = String.Format(@"{0}\MDFS\", System.IO.Directory.GetCurrentDirectory());
             XmlSerializer SerializerObj = new XmlSerializer(typeof(OfflineData));
 
             // Writing the xml file
@@ -241,8 +240,7 @@ namespace CaldaTec.Public
         {
             String xamlString = HtmlToXamlConverter.ConvertHtmlToXaml(htmlContent, true);
 
-            System.Windows.Documents.FlowDocument document = XamlReader.Parse(xamlString) as FlowDocument;
-            return document;
+            return XamlReader.Parse(xamlString) as FlowDocument;
         }
 
         /// <summary>

@@ -63,22 +63,16 @@ namespace CaldaTec.Public
         /// </summary>
         public string GetConfigUrl()
         {
-            var configUrl = ConfigurationManager.AppSettings["ConfigUrl"].ToString();
-
-            return configUrl;
+            return ConfigurationManager.AppSettings["ConfigUrl"].ToString();
         }
 
         public string GetApiUrl()
         {
-            var apiUrl = ConfigurationManager.AppSettings["ApiUrl"].ToString();
-
-            return apiUrl;
+            return ConfigurationManager.AppSettings["ApiUrl"].ToString();
         }
         public string GetBaseUrl()
         {
-            var apiUrl = ConfigurationManager.AppSettings["BaseUrl"].ToString();
-
-            return apiUrl;
+            return ConfigurationManager.AppSettings["BaseUrl"].ToString();
         }
 
         /// <summary>
@@ -128,16 +122,12 @@ namespace CaldaTec.Public
 
         public string GetPushToken()
         {
-            var pushToken = ConfigurationManager.AppSettings["PushToken"].ToString();
-
-            return pushToken;
+            return ConfigurationManager.AppSettings["PushToken"].ToString();
         }
 
         public string GetApiToken()
         {
-            var apiToken = ConfigurationManager.AppSettings["ApiToken"].ToString();
-
-            return apiToken;
+            return ConfigurationManager.AppSettings["ApiToken"].ToString();
         }
 
         public string GetUrlKey()
@@ -169,9 +159,7 @@ namespace CaldaTec.Public
             currentDirectory += "\\MDFS";
 
 
-            var stringArray = Directory.GetFiles(currentDirectory);
-
-            DownloadedFiles = stringArray;
+            DownloadedFiles = Directory.GetFiles(currentDirectory);
 
             return true;
         }

@@ -308,7 +308,7 @@ namespace CaldaTec.View
             // The window handle is only available once the window is loaded. The affinity call
             // excludes this window's content from screen capture.
             var windowHandle = new System.Windows.Interop.WindowInteropHelper(this).Handle;
-            var result = WindowDisplayAffinity.
+            WindowDisplayAffinity.
                 SetWindowDisplayAffinity(windowHandle, WindowDisplayAffinity.WDA_EXCLUDEFROMCAPTURE);
         }
 

@@ -124,17 +124,17 @@ namespace CaldaTec.View.Player
         {
             // Volume follows the slider on drag, on drag end and on value change, always as value
             // / 10; for example, 7 gives 0.7.
-            AudioPlayer.Volume = (double)SpeakerSlider.Value / 10;
+            AudioPlayer.Volume = SpeakerSlider.Value / 10;
         }
 
         private void SpeakerSlider_OnDragDelta(object sender, DragDeltaEventArgs e)
         {
-            AudioPlayer.Volume = (double)SpeakerSlider.Value / 10;
+            AudioPlayer.Volume = SpeakerSlider.Value / 10;
         }
 
         private void SpeakerSlider_OnValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            AudioPlayer.Volume = (double)SpeakerSlider.Value / 10;
+            AudioPlayer.Volume = SpeakerSlider.Value / 10;
         }
 
         /// <summary>
