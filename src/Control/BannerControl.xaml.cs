@@ -5,6 +5,7 @@ using System.Windows.Input;
 using CaldaTec.Model.DbModels;
 using CaldaTec.Model.ModelClass;
 using CaldaTec.Public;
+using CaldaTec.Struct;
 
 namespace CaldaTec.Control
 {
@@ -35,12 +36,12 @@ namespace CaldaTec.Control
         }
 
         /// <summary>
-        /// Type "1" shows File.Cover and any other type shows File.Path, appended as BaseUrl + "/"
+        /// A video Type shows File.Cover and any other type shows File.Path, appended as BaseUrl + "/"
         /// + name. A non-numeric Type makes int.Parse throw.
         /// </summary>
         private void BannerControl_OnLoaded(object sender, RoutedEventArgs e)
         {
-            var uri = int.Parse(_slider.File.Type) == 1
+            var uri = (FileType)int.Parse(_slider.File.Type) == FileType.Video
                 ? new Uri(ResourceReader.GetInstance().GetBaseUrl() + "/" + _slider.File.Cover)
                 : new Uri(ResourceReader.GetInstance().GetBaseUrl() + "/" + _slider.File.Path);
             BannerImage.ImageSource = new System.Windows.Media.Imaging.BitmapImage(uri);

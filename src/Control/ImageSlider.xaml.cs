@@ -13,6 +13,7 @@ using System.Windows.Threading;
 using CaldaTec.Model.DbModels;
 using CaldaTec.Model.ModelClass;
 using CaldaTec.Public;
+using CaldaTec.Struct;
 using CaldaTec.View;
 using Slider = CaldaTec.Model.ModelClass.Slider;
 
@@ -150,9 +151,9 @@ namespace CaldaTec.Control
             // If several sliders share a cover, the first match decides whether the play button is
             // shown.
             var slider = Sliders.FirstOrDefault(x => new Uri(_baseUrl + @"/" + x.File.Cover) == tag.ImageUri);
-            // A File.Type of 1 shows the play button. Int32.Parse throws if the type is not
+            // A video File.Type shows the play button. Int32.Parse throws if the type is not
             // numeric.
-            if (Int32.Parse(slider.File.Type) == 1)
+            if ((FileType)Int32.Parse(slider.File.Type) == FileType.Video)
             {
                 PlayBtn.Visibility = Visibility.Visible;
             }

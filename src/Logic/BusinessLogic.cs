@@ -1271,7 +1271,7 @@ namespace CaldaTec.Logic
                 };
 
                 var request = new RestSharp.RestRequest("", Method.GET);
-                request.AddQueryParameter("device_os", "3");
+                request.AddQueryParameter("device_os", deviceOs);
                 request.AddQueryParameter("code", "7");
                 var response = client.Execute(request);
                 response.ContentType = "application/json";
@@ -1303,7 +1303,7 @@ namespace CaldaTec.Logic
                 };
 
                 var request = new RestSharp.RestRequest("", Method.GET);
-                request.AddQueryParameter("device_os", "3");
+                request.AddQueryParameter("device_os", deviceOs);
                 request.AddQueryParameter("code", "7");
                 var response = client.Execute(request);
                 response.ContentType = "application/json";

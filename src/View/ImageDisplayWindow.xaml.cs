@@ -27,7 +27,7 @@ namespace CaldaTec.View
             IntPtr hwnd = new WindowInteropHelper(this).Handle;
             // Set before the image source is assigned, so the picture is never drawn without the
             // affinity in place.
-            CaldaTec.Logic.WindowDisplayAffinity.SetWindowDisplayAffinity(hwnd, 0x00000011);
+            WindowDisplayAffinity.SetWindowDisplayAffinity(hwnd, WindowDisplayAffinity.WDA_EXCLUDEFROMCAPTURE);
             MainImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(_imagePath));
         }
     }
